@@ -1,0 +1,89 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using DORMEVIK;
+using Xunit;
+using Reader = DORMEVIK.ConfigReader.ConfigReader;
+
+public class DormevikTests
+{
+    static readonly string BinDir = Path.GetDirectoryName(typeof(DORMEVIKGeneral).Assembly.Location);
+
+    public DormevikTests()
+    {
+        // Tables are read in the culture's ANSI code page; the shipped ones are in 1250.
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("pl-PL");
+    }
+
+    [Fact]
+    public void ShippedConfigListsSixCategoriesWithTheirFiles()
+    {
+        var config = new Reader(Path.Combine(BinDir, "DORMEVIK.CFG.XML"));
+
+        Assert.Equal(6, config.RodzajeNakladow.Count);
+        foreach (var rn in config.RodzajeNakladow)
+        {
+            Assert.Equal("DORMEVIK_" + rn.Name + ".dll", rn.DllName);
+            Assert.NotEmpty(rn.NameShow);
+            Assert.All(rn.Files, f => Assert.True(File.Exists(Path.Combine(BinDir, "Tabele", f)), f));
+        }
+    }
+
+    [Fact]
+    public void ConfigReaderRejectsMissingFileWrongExtensionAndWrongLayout()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "a.CFG"), "<a/>");
+        File.WriteAllText(Path.Combine(dir, "a.txt"), "<a/>");
+        File.WriteAllText(Path.Combine(dir, "a.xml"), "<a><b><c>1</c></b></a>");
+
+        Assert.Throws<FileNotFoundException>(() => new Reader(Path.Combine(dir, "none.xml")));
+        Assert.Throws<FileLoadException>(() => new Reader(Path.Combine(dir, "a.CFG")));
+        Assert.Throws<FileLoadException>(() => new Reader(Path.Combine(dir, "a.txt")));
+        Assert.Equal("Niepoprawny format pliku xml",
+            Assert.Throws<Exception>(() => new Reader(Path.Combine(dir, "a.xml"))).Message);
+    }
+
+    [Fact]
+    public void FirstTableLoadsThroughItsPlugin()
+    {
+        var general = new DORMEVIKGeneral();
+        general.ReadConfig();
+        var rn = general.RodzajeNakladu[0];
+        var th = rn.Pliki[0];
+
+        general.ReadTable(th, rn);
+
+        Assert.Equal("Stal - pręty", rn.ToString());
+        Assert.Equal("Pręty stalowe gładkie", th.ToString());
+        Assert.Equal("Masa i powierzchnia do malowania prętów okrągłych", th.Naklad.Naglowek);
+        Assert.Equal(new[] { "Średnica [mm]", "Jednostka miary", "Masa [kg]", "Powierzchnia do malowania [m2]" },
+            th.Naklad.Kolumny.Select(c => c.Name));
+        Assert.Equal("kg", th.Naklad.Kolumny[2].Unit.Name);
+        Assert.Equal(6, th.Naklad.LiczbaWierszy);
+        Assert.Equal(new[] { "10", "m", "0,617", "0,0314" }, th.Naklad.Wiersze[2]);
+    }
+
+    [Theory]
+    [InlineData("StalPrety", "Masa [kg]|Powierzchnia do malowania [m2]")]
+    [InlineData("RobotyKolejowe", "Masa jednostkowa [kg]")]
+    [InlineData("Rurociagi", "Powierzchnia [m2]")]
+    [InlineData("RobotyMostowe", "Powierzchnia przekroju [m2]|Ilość metrów na 1 m3 [m/m3]")]
+    [InlineData("MalowanieElementow", "Współczynnik [m2]")]
+    [InlineData("ObjetosciWykopow", "Średnia gęstość w stanie naturalnym [t]")]
+    public void EachPluginMarksItsOwnExportColumns(string category, string exported)
+    {
+        var general = new DORMEVIKGeneral();
+        general.ReadConfig();
+        var rn = general.RodzajeNakladu.Single(r => r.NazwaRNkod == category);
+        Assert.Equal("DORMEVIK_" + category, rn.TypBiblioteki.Name);
+        var th = rn.Pliki[0];
+
+        general.ReadTable(th, rn);
+
+        Assert.Equal(exported, string.Join("|", th.Naklad.Kolumny.Where(c => c.Export).Select(c => c.Name)));
+    }
+}
