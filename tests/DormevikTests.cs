@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Threading;
 using DORMEVIK;
 using Xunit;
@@ -85,5 +86,24 @@ public class DormevikTests
         general.ReadTable(th, rn);
 
         Assert.Equal(exported, string.Join("|", th.Naklad.Kolumny.Where(c => c.Export).Select(c => c.Name)));
+    }
+
+    [Fact]
+    public void WritingTheTableFileRaisesTableDataChanged()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        Directory.CreateDirectory(dir);
+        string plain = Path.Combine(dir, "plain.txt"), table = Path.Combine(dir, "Tabela.csv");
+        File.WriteAllText(plain, "Tabela\r\nOpis\r\nA;Jednostka miary;B [m]\r\nx;m;1\r\n", Encoding.GetEncoding(1250));
+        Crypto.Encrypt(plain, 1250);
+        File.Copy(plain + ".enc", table);
+        var th = new TableHandler(table);
+        var changed = new ManualResetEvent(false);
+        th.TableDataChanged += (s, e) => changed.Set();
+
+        File.Copy(plain + ".enc", table, true);
+
+        Assert.True(changed.WaitOne(10000));
+        Assert.Equal("Tabela", th.ToString());
     }
 }

@@ -37,12 +37,13 @@ namespace DORMEVIK
             fi = new FileInfo(file);
             tableFile = file;
             string ext = fi.Name.Substring(fi.Name.IndexOf("."), 4);
-            watcher = new FileSystemWatcher(fi.DirectoryName, ".csv");
+            watcher = new FileSystemWatcher(fi.DirectoryName, fi.Name);
 
             watcher.NotifyFilter = NotifyFilters.LastWrite | NotifyFilters.FileName | NotifyFilters.DirectoryName;
 
             watcher.Changed += new FileSystemEventHandler(watcher_Changed);
             watcher.Deleted += new FileSystemEventHandler(watcher_Deleted);
+            watcher.EnableRaisingEvents = true;
 
             loadedTable = new Table();
 
