@@ -98,10 +98,7 @@ namespace DalviLor
 			try
 			{
 				m_xmlDoc = parentDoc;
-				m_xmlDoc.DocumentElement.AppendChild((XmlNode)m_xmlDoc.CreateElement(CYSATOROverheadsColumn.NS_PREFIX, CYSATOROverheadsColumn.TAG_ATHOVCOLUMN, CYSATOROverheadsColumn.NS_OVCOLUMNBASE));
-				// Item(0) is the first match in document order. If one already existed, that
-				// earlier element is taken, not the one just appended.
-				m_xmlParentNode = m_xmlDoc.GetElementsByTagName(CYSATOROverheadsColumn.NS_PREFIX+":"+CYSATOROverheadsColumn.TAG_ATHOVCOLUMN).Item(0);
+				m_xmlParentNode = m_xmlDoc.DocumentElement.AppendChild((XmlNode)m_xmlDoc.CreateElement(CYSATOROverheadsColumn.NS_PREFIX, CYSATOROverheadsColumn.TAG_ATHOVCOLUMN, CYSATOROverheadsColumn.NS_OVCOLUMNBASE));
 				return true;
 			}
 			catch(Exception ex)

@@ -755,9 +755,7 @@ namespace DalviLor
                         if(bOverwrite)
                         {
                             // Nadpisz wpis o tej samej nazwie (tag Name)
-                            XmlNodeList nodes = ((XmlElement)m_xmlObj).GetElementsByTagName(TAG_FEATURE);
-                            // GetElementsByTagName also finds Feature elements nested deeper, for
-                            // example inside sub-columns, not only direct children.
+                            XmlNodeList nodes = m_xmlObj.SelectNodes(TAG_FEATURE);
                             foreach(XmlElement nodFEAT in nodes)
                             {
                                 XmlNode nodName = nodFEAT.Attributes.GetNamedItem(ATT_NAME);
@@ -982,9 +980,7 @@ namespace DalviLor
                         return(false);
                     }
                 }
-                // GetElementsByTagName also counts Column elements inside sub-columns, so nIdx is
-                // matched against all descendant columns, not just direct ones.
-                XmlNodeList cols = ((XmlElement)m_xmlObj).GetElementsByTagName(TAG_COLUMN);
+                XmlNodeList cols = m_xmlObj.SelectNodes(TAG_COLUMN);
                 if(cols.Count>0)
                 {
                     // An index equal to the count passes this test. Item then returns null, and

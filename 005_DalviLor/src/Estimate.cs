@@ -160,7 +160,7 @@ namespace DalviLor
 					{
 						switch (m_xmlObj.ChildNodes.Item(i).Name)
 						{
-							case TAG_DESCRIPTION:
+							case TAG_TITLE:
 							case TAG_SECTION:
 							// Existing column groups count as anchors too, so each new group is
 							// placed after the last group rather than before it.
@@ -191,9 +191,9 @@ namespace DalviLor
 		{
 			try
 			{
-				// A prefixed tag name is matched at any depth. The new column goes into the last
-				// group found, so the usual ordering rules are not used in this case.
-				XmlNodeList nl = ((XmlElement)m_xmlObj).GetElementsByTagName("ovColumn:CYSATOROverheadsColumn");
+				// The new column goes into the last group of this estimate, so the usual ordering
+				// rules are not used in this case.
+				XmlNodeList nl = m_xmlObj.SelectNodes("*[name()='ovColumn:CYSATOROverheadsColumn']");
 				if (nl.Count > 0) // if CYSATOROverheadColumn already exists, append column to it
 				{
 					nl.Item(nl.Count - 1).AppendChild(column.ColumnXmlElement);
@@ -203,7 +203,7 @@ namespace DalviLor
 				aoc.Create(m_xmlDoc);
 				aoc.PutColumn(column);
 				XmlElement columnNode = (XmlElement)aoc.CYSATORColumnParentNode;
-				// find last Description or Section tag, and insert right after it
+				// find last Title or Section tag, and insert right after it
 				// otherwise insert as the first node
 				if (m_xmlObj.ChildNodes.Count > 0)
 				{
@@ -213,7 +213,7 @@ namespace DalviLor
 						string s = m_xmlObj.ChildNodes.Item(i).Name;
 						switch (s)
 						{
-							case TAG_DESCRIPTION:
+							case TAG_TITLE:
 							case TAG_SECTION:
 								nLast = m_xmlObj.ChildNodes.Item(i);
 								break;
@@ -450,10 +450,9 @@ namespace DalviLor
 					{
 						if (bOverwrite)
 						{
-							// The name search covers descendants at every depth. A Feature without
-							// a Name attribute throws here, which makes the whole call return
-							// false.
-							XmlNodeList nl = ((XmlElement)m_xmlObj).GetElementsByTagName(TAG_FEATURE);
+							// A Feature without a Name attribute throws here, which makes the
+							// whole call return false.
+							XmlNodeList nl = m_xmlObj.SelectNodes(TAG_FEATURE);
 							foreach (XmlNode nChild in nl)
 							{
 								if (nChild.Attributes.GetNamedItem(ATT_NAME).InnerText == feature.GetName())
@@ -664,7 +663,7 @@ namespace DalviLor
 		{
 			try
 			{
-				XmlNodeList nl = ((XmlElement)m_xmlObj).GetElementsByTagName(TAG_SECTION);
+				XmlNodeList nl = m_xmlObj.SelectNodes(TAG_SECTION);
 				if (nl.Count > 0)
 				{
 					// The index counts Sections only. Any index at or past the number of sections

@@ -84,15 +84,11 @@ namespace DalviLor
                     {
                         case Resource.TAG_RESOURCE:
                             Resource linkedResource = new Resource(this.m_xmlDoc);
-                            // The wrapper returned is built on this node itself, not on the
-                            // grandparent.
-                            linkedResource.Create(this.m_xmlObj);
+                            linkedResource.Create(this.m_xmlObj.ParentNode.ParentNode);
                             return linkedResource;
                         case "Column":
                             Column overheadsColumn = new Column(this.m_xmlDoc);
-                            // The returned Column is newly created and is not tied to the existing
-                            // grandparent node.
-                            overheadsColumn.Create();
+                            overheadsColumn.Create(this.m_xmlObj.ParentNode.ParentNode);
                             return overheadsColumn;
                         default:
                             return null;

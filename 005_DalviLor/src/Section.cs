@@ -228,14 +228,12 @@ namespace DalviLor
             try
             {
                 XmlElement xmlNode;
-                // GetElementsByTagName searches all descendants, not just direct children. The
-                // Column is therefore appended to the last ColumnX group anywhere below this
-                // section, which can be inside a nested Section.
-                if (((XmlElement)(m_xmlObj)).GetElementsByTagName(NS_COL_PREFIX + ":" + TAG_ATHCOLUMN).Count > 0)
+                XmlNodeList groups = m_xmlObj.SelectNodes("*[name()='" + NS_COL_PREFIX + ":" + TAG_ATHCOLUMN + "']");
+                if (groups.Count > 0)
                 {
-                    // The last matching element in document order is taken, so new Columns keep
-                    // collecting in one group.
-                    XmlNode parentNode = ((XmlElement)(m_xmlObj)).GetElementsByTagName(NS_COL_PREFIX + ":" + TAG_ATHCOLUMN).Item(((XmlElement)(m_xmlObj)).GetElementsByTagName(NS_COL_PREFIX + ":" + TAG_ATHCOLUMN).Count - 1);
+                    // The last group of this section is taken, so new Columns keep collecting in
+                    // one group.
+                    XmlNode parentNode = groups.Item(groups.Count - 1);
                     if (parentNode != null)
                     {
                         parentNode.AppendChild(column.ColumnXmlElement);
@@ -452,11 +450,11 @@ namespace DalviLor
                     {
                         if (bOverwrite)
                         {
-                            // Overwrite matches on the Name attribute, searching Features at any
-                            // depth below this section. The first match has its content replaced,
-                            // and the new element is not inserted. A Feature without a Name
-                            // attribute makes this throw, which is recorded as the last error.
-                            XmlNodeList featurelist = ((XmlElement)(m_xmlObj)).GetElementsByTagName(TAG_FEATURE);
+                            // Overwrite matches on the Name attribute of this section's Features.
+                            // The first match has its content replaced, and the new element is not
+                            // inserted. A Feature without a Name attribute makes this throw, which
+                            // is recorded as the last error.
+                            XmlNodeList featurelist = m_xmlObj.SelectNodes(TAG_FEATURE);
                             foreach (XmlNode fel in featurelist)
                             {
                                 if (fel.Attributes.GetNamedItem(ATT_NAME).InnerText == feat.GetName())
@@ -682,10 +680,10 @@ namespace DalviLor
         {
             try
             {
-                // Sections are found at any depth and indexed 0-based. If nIdx equals the count,
+                // This section's own Sections are indexed 0-based. If nIdx equals the count,
                 // Item returns null and InsertBefore with a null reference appends at the end of
                 // this element. If nIdx is larger, PutSection is used instead.
-                XmlNodeList sections = ((XmlElement)(m_xmlObj)).GetElementsByTagName(Section.TAG_SECTION);
+                XmlNodeList sections = m_xmlObj.SelectNodes(Section.TAG_SECTION);
                 if (sections.Count > 0)
                 {
                     if (nIdx > sections.Count)
@@ -694,8 +692,6 @@ namespace DalviLor
                     }
                     else
                     {
-                        // The reference section may be nested deeper. InsertBefore then throws
-                        // because it is not a child of this element, and the error is recorded.
                         m_xmlObj.InsertBefore(sec.SectionXmlElement, sections.Item(nIdx));
                         return true;
                     }

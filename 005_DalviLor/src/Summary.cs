@@ -847,9 +847,7 @@ namespace DalviLor
             try
             {
                 XmlElement xmlNode = (XmlElement)m_xmlObj;
-                // This counts only elements named exactly "Surcharge". SurchargeValue and
-                // SurchargePerUnit elements written by this class do not match this tag.
-                XmlNodeList nodeList = xmlNode.GetElementsByTagName(Summary.TAG_SURCHARGE);
+                XmlNodeList nodeList = xmlNode.GetElementsByTagName(Summary.TAG_SURCHARGEVALUE);
                 return nodeList.Count;
             }
             catch (Exception exc)
