@@ -14,8 +14,7 @@ namespace DalviLor
 		private const string TAG_ESTIMATE				= "Estimate";
 
 		/// <summary>
-		/// Set by Create(XmlDocument) to the first estimate:CYSATOREstimate element. Other methods use
-		/// m_xmlObj instead.
+		/// Set by Create(XmlDocument) to the document root. Other methods use m_xmlObj instead.
 		/// </summary>
 		private XmlNode m_xmlParentNode;
 
@@ -81,11 +80,8 @@ namespace DalviLor
 			try
 			{
 				m_xmlDoc = parentDoc;
-				// The appended element is not kept as m_xmlObj.
-				m_xmlDoc.DocumentElement.AppendChild((XmlNode)m_xmlDoc.CreateElement(CYSATOREstimate.NS_PREFIX, CYSATOREstimate.TAG_ATHESTIMATE, CYSATOREstimate.NS_ESTIMATEBASE));
-				// Item(0) is the first match in document order. If one already existed, that
-				// earlier element is taken, not the one just appended.
-				m_xmlParentNode = m_xmlDoc.GetElementsByTagName(CYSATOREstimate.NS_PREFIX+":"+CYSATOREstimate.TAG_ATHESTIMATE).Item(0);
+				m_xmlParentNode = m_xmlDoc.DocumentElement;
+				m_xmlObj = m_xmlParentNode.AppendChild((XmlNode)m_xmlDoc.CreateElement(CYSATOREstimate.NS_PREFIX, CYSATOREstimate.TAG_ATHESTIMATE, CYSATOREstimate.NS_ESTIMATEBASE));
 				return true;
 			}
 			catch(Exception ex)
@@ -102,6 +98,7 @@ namespace DalviLor
 				if (cysatorEst == null)
 					return false;
 
+				m_xmlDoc = cysatorEst.OwnerDocument;
 				m_xmlObj = cysatorEst;
 				return true;
 			}

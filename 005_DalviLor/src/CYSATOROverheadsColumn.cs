@@ -131,6 +131,7 @@ namespace DalviLor
 				if (cysatorColumn == null)
 					return false;
 
+				m_xmlDoc = cysatorColumn.OwnerDocument;
 				m_xmlObj = cysatorColumn;
 				return true;
 			}
@@ -231,9 +232,9 @@ namespace DalviLor
 		{
 			try
 			{
-                // With a loaded document, the count covers every Column in the whole document, not
-                // only those under m_xmlObj.
-                if (m_xmlDoc != null && m_xmlDoc.DocumentElement != null)
+                // Without an element of its own, the count covers every Column in the whole
+                // document.
+                if (m_xmlObj == null)
 				    return m_xmlDoc.DocumentElement.GetElementsByTagName(TAG_COLUMN).Count;
                 else
                     return ((XmlElement)m_xmlObj).GetElementsByTagName(TAG_COLUMN).Count;
@@ -334,15 +335,14 @@ namespace DalviLor
 			try
 			{
                 Column column;
-                if (this.m_xmlDoc != null && this.m_xmlDoc.DocumentElement != null)
+                if (this.m_xmlObj == null)
                 {
                     column = new Column(m_xmlDoc);
                     column.ColumnXmlElement = m_xmlDoc.DocumentElement.GetElementsByTagName(TAG_COLUMN).Item(nIdx);
                 }
                 else
                 {
-                    // Without a document, the Column is built with no document.
-                    column = new Column();
+                    column = new Column(m_xmlDoc);
                     column.ColumnXmlElement = ((XmlElement)m_xmlObj).GetElementsByTagName(TAG_COLUMN).Item(nIdx);
                 }
 							

@@ -111,10 +111,10 @@ namespace DalviLor
 							case TAG_VENDOR		:
 							case TAG_HEADER		:
 							case TAG_DESCRIPTION:
-							case TAG_ATHRESOURCE:
+							case NS_RES_PREFIX + ":" + TAG_ATHRESOURCE:
 								nodeBefore = m_xmlObj.ChildNodes.Item(i);
 								break;
-							case TAG_ATHSUPPLIER:
+							case NS_SUP_PREFIX + ":" + TAG_ATHSUPPLIER:
 								// An existing supplier element is kept in place and only its
 								// contents are replaced, so there is at most one supplier section;
 								// its own attributes stay as they were.
@@ -162,7 +162,7 @@ namespace DalviLor
 							case TAG_DESCRIPTION:
 								nodeBefore = m_xmlObj.ChildNodes.Item(i);
 								break;
-							case TAG_ATHRESOURCE:
+							case NS_RES_PREFIX + ":" + TAG_ATHRESOURCE:
 								// An existing resource section keeps its element and attributes;
 								// only its inner XML is swapped for the one passed in.
 								m_xmlObj.ChildNodes.Item(i).InnerXml = xmlElement.InnerXml;
@@ -193,9 +193,7 @@ namespace DalviLor
 			try
 			{
 				CYSATORSupplier cysatorSupp = new CYSATORSupplier();
-				// m_xmlObj is set by PutCYSATORSupplier or PutCYSATORResource; before either runs it may
-				// be null, and the exception is caught and null returned.
-				XmlElement xmlElement = (XmlElement) m_xmlObj;
+				XmlElement xmlElement = m_xmlDoc.DocumentElement;
 				// The lookup matches the qualified name, so it finds the element only when the
 				// document uses the "supplier" prefix; Item(0) is null when none exists, and
 				// Create then returns false, yet the empty wrapper is still returned.
@@ -217,7 +215,7 @@ namespace DalviLor
 			try
 			{
 				CYSATORResource cysatorRes = new CYSATORResource();
-				XmlElement xmlElement = (XmlElement) m_xmlObj;
+				XmlElement xmlElement = m_xmlDoc.DocumentElement;
 				// The search is by qualified name "resource:CYSATORResource", so a document using
 				// another prefix for the same namespace yields null and an empty wrapper.
 				cysatorRes.Create(xmlElement.GetElementsByTagName(NS_RES_PREFIX + ":" + TAG_ATHRESOURCE).Item(0));

@@ -91,10 +91,8 @@ namespace DalviLor
 			{
 				m_xmlDoc = parentDoc;
 				XmlElement xmlElement = m_xmlDoc.CreateElement(NS_PREFIX,TAG_ATHRESOURCE,NS_RESOURCEBASE);
-				m_xmlDoc.DocumentElement.AppendChild(xmlElement);
-				// Item(0) is the first "resource:CYSATORResource" in the whole document, not
-				// necessarily the element just added, and m_xmlObj is left unchanged.
-				m_xmlParentNode = m_xmlDoc.GetElementsByTagName(NS_PREFIX + ":" + TAG_ATHRESOURCE).Item(0);
+				m_xmlParentNode = m_xmlDoc.DocumentElement;
+				m_xmlObj = m_xmlParentNode.AppendChild(xmlElement);
 				return true;
 			}
 			catch (Exception e)
@@ -115,8 +113,8 @@ namespace DalviLor
 					return false;
 				else
 				{
-					// Only the node is stored; m_xmlDoc is not set, and the info getters below
-					// rely on that to read from the node instead.
+					// The node's own document is kept, so resources got from it can be changed.
+					m_xmlDoc = cysatorRes.OwnerDocument;
 					m_xmlObj = cysatorRes;
 					return true;
 				}
@@ -167,14 +165,14 @@ namespace DalviLor
 		{
 			try
 			{
-				// nIdx counts Resource elements in document order under the root, including nested
-				// ones. An index past the end gives null, and InsertBefore then appends.
-				XmlNode nodeAfter = m_xmlDoc.DocumentElement.GetElementsByTagName(TAG_RESOURCE).Item(nIdx);
+				// nIdx counts the Resource children of the wrapped element, or of the root when
+				// there is none. An index past the end gives null, and InsertBefore then appends.
+				XmlNode parent    = m_xmlObj ?? m_xmlDoc.DocumentElement;
+				XmlNode nodeAfter = parent.SelectNodes(TAG_RESOURCE).Item(nIdx);
 				XmlNode newNode   = resource.ResourceXmlElement;
 				// The new node is inserted before the indexed one, which stays in place, so the
-				// collection grows by one instead of being replaced. InsertBefore also expects
-				// nodeAfter to be a direct child of the root.
-				m_xmlDoc.DocumentElement.InsertBefore(newNode,nodeAfter);
+				// collection grows by one instead of being replaced.
+				parent.InsertBefore(newNode,nodeAfter);
 				return true;
 			}
 			catch (Exception e)
@@ -273,8 +271,6 @@ namespace DalviLor
 		{
 			try
 			{
-				// m_xmlDoc is null only when this object wraps a node through Create(XmlNode), so
-				// the fallback branches read from that node.
 				if (m_xmlDoc != null)
 					return base.GetVersion();
 				else

@@ -58,8 +58,8 @@ namespace DalviLor
 					return false;
 				else
 				{
-					// This only wraps the given node; m_xmlDoc stays unset, so the count, put and
-					// modify methods need a created or loaded document instead.
+					// The node's own document is kept for the count, put and modify methods.
+					m_xmlDoc = cysatorSupp.OwnerDocument;
 					m_xmlObj = cysatorSupp;
 					return true;
 				}

@@ -230,17 +230,16 @@ namespace DalviLor
         }
 
         /// <summary>
-        /// Works on the document root, not on this element. The chapter is inserted before the
-        /// nIdx-th Chapter found anywhere under the root, including nested ones; the existing
-        /// chapters stay. If nIdx is out of range the reference node is null and InsertBefore
-        /// appends at the end of the root.
+        /// The chapter is inserted before this catalogue's nIdx-th Chapter; the existing chapters
+        /// stay. If nIdx is out of range the reference node is null and InsertBefore appends at
+        /// the end of this catalogue.
         /// </summary>
         public bool ModifyChapter(int nIdx, Chapter chapter)
         {
             try
             {
-                XmlNode pRefChild = m_xmlDoc.DocumentElement.GetElementsByTagName(TAG_CHAPTER).Item(nIdx);
-                m_xmlDoc.DocumentElement.InsertBefore(chapter.ChapterXmlElement, pRefChild);
+                XmlNode pRefChild = m_xmlObj.SelectNodes(TAG_CHAPTER).Item(nIdx);
+                m_xmlObj.InsertBefore(chapter.ChapterXmlElement, pRefChild);
 
                 return true;
             }

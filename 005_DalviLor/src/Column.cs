@@ -440,8 +440,8 @@ namespace DalviLor
         {
             try
             {
-                XmlNode nodBefore = m_xmlDoc.DocumentElement.GetElementsByTagName(TAG_EXTANT).Item(nIdx);
-                m_xmlDoc.DocumentElement.InsertBefore(extant.ExtantXmlElement,nodBefore);
+                XmlNode nodBefore = m_xmlObj.SelectNodes(TAG_EXTANT).Item(nIdx);
+                m_xmlObj.InsertBefore(extant.ExtantXmlElement,nodBefore);
                 return(true);
             }
             catch(Exception xcp)
@@ -837,8 +837,8 @@ namespace DalviLor
         {
             try
             {
-                XmlNode nodBefore = m_xmlDoc.DocumentElement.GetElementsByTagName(TAG_ATHRESOURCE).Item(nIdx);
-                m_xmlDoc.DocumentElement.InsertBefore(cysatorResource.XmlDocument,nodBefore);
+                XmlNode nodBefore = m_xmlObj.SelectNodes("*[name()='" + NS_RES_PREFIX + ":" + TAG_ATHRESOURCE + "']").Item(nIdx);
+                m_xmlObj.InsertBefore(cysatorResource.CYSATORResourceXmlElement,nodBefore);
                 return(true);
             }
             catch(Exception xcp)

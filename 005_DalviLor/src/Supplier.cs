@@ -335,13 +335,11 @@ namespace DalviLor
         {
             try
             {
-                // The lookup searches the whole document, not this supplier, so nIdx counts
-                // Address elements across every supplier.
-                XmlNode node = m_xmlDoc.DocumentElement.GetElementsByTagName(TAG_ADDRESS).Item(nIdx);
+                XmlNode node = m_xmlObj.SelectNodes(TAG_ADDRESS).Item(nIdx);
                 // The given address is inserted before the indexed one and the old node stays, so
-                // the document gains one Address. If nIdx is past the end, the node is null and
-                // InsertBefore appends at the end of the root.
-                m_xmlDoc.DocumentElement.InsertBefore(address.AddressXmlElement, node);
+                // the supplier gains one Address. If nIdx is past the end, the node is null and
+                // InsertBefore appends at the end of this supplier.
+                m_xmlObj.InsertBefore(address.AddressXmlElement, node);
                 
                 return true;
             }

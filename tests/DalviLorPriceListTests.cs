@@ -1,0 +1,236 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using DalviLor;
+using Xunit;
+
+public class DalviLorPriceListTests
+{
+    static string TempFile()
+    {
+        return Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+    }
+
+    static string ChildNames(XmlNode node)
+    {
+        return string.Join(",", node.ChildNodes.Cast<XmlNode>().Select(n => n.Name));
+    }
+
+    static CYSATORResource NewResourceBlock(params string[] names)
+    {
+        var block = new CYSATORResource();
+        block.Create();
+        foreach (var name in names)
+        {
+            var resource = new Resource(block.XmlDocument);
+            resource.PutName(name);
+            resource.PutPrice(25.5, "PLN");
+            block.PutResource(resource);
+        }
+        return block;
+    }
+
+    static CYSATORSupplier NewSupplierBlock(string name, string city)
+    {
+        var block = new CYSATORSupplier();
+        block.Create();
+        var supplier = new Supplier(block.XmlDocument);
+        supplier.PutName(name);
+        var address = new Address(block.XmlDocument, supplier.SupplierXmlElement);
+        address.Create();
+        address.PutCity(city);
+        supplier.PutAddress(address);
+        block.PutSupplier(supplier);
+        return block;
+    }
+
+    [Fact]
+    public void PriceListSavesLoadsAndReadsBack()
+    {
+        var priceList = new CYSATORPriceList();
+        priceList.Create();
+        priceList.PutCYSATORSupplier(NewSupplierBlock("Hurtownia", "Kraków"));
+        priceList.PutCYSATORResource(NewResourceBlock("Cement"));
+        string file = TempFile();
+        Assert.True(priceList.Save(file));
+
+        var loaded = new CYSATORPriceList();
+        Assert.True(loaded.Load(file));
+        var suppliers = loaded.GetCYSATORSupplier();
+        Assert.Equal(1, suppliers.SupplierCount());
+        var supplier = suppliers.GetSupplier(0);
+        Assert.Equal("Hurtownia", supplier.GetName());
+        Assert.Equal("Kraków", supplier.GetAddress(0).GetCity());
+        var resources = loaded.GetCYSATORResource();
+        Assert.Equal(1, resources.ResourceCount());
+        Assert.Equal("Cement", resources.GetResource(0).GetName());
+        Assert.Equal(25.5, resources.GetResource(0).GetPrice());
+    }
+
+    [Fact]
+    public void PriceListBlocksReplaceTheirOwnKindAndKeepTheirOrder()
+    {
+        var priceList = new CYSATORPriceList();
+        priceList.Create();
+        priceList.PutCYSATORSupplier(NewSupplierBlock("Pierwszy", "Kraków"));
+        priceList.PutCYSATORResource(NewResourceBlock("Cement"));
+        priceList.PutCYSATORResource(NewResourceBlock("Wapno", "Piasek"));
+        priceList.PutCYSATORSupplier(NewSupplierBlock("Drugi", "Gdańsk"));
+
+        Assert.Equal("resource:CYSATORResource,supplier:CYSATORSupplier", ChildNames(priceList.XmlDocument.DocumentElement));
+        Assert.Equal("Drugi", priceList.GetCYSATORSupplier().GetSupplier(0).GetName());
+        Assert.Equal(2, priceList.GetCYSATORResource().ResourceCount());
+    }
+
+    [Fact]
+    public void ContainersCreatedInADocumentTakeTheirChildren()
+    {
+        var estimates = new CYSATOREstimate();
+        estimates.Create();
+        var first = new CYSATOREstimate();
+        first.Create(estimates.XmlDocument);
+        var estimate = new Estimate(estimates.XmlDocument);
+        estimate.Create();
+        first.PutEstimate(estimate);
+
+        var resources = new CYSATORResource();
+        resources.Create();
+        var block = new CYSATORResource();
+        block.Create(resources.XmlDocument);
+        block.PutResource(new Resource(resources.XmlDocument));
+
+        Assert.Equal("estimate:CYSATOREstimate", ChildNames(estimates.XmlDocument.DocumentElement));
+        Assert.Equal("Estimate", ChildNames(first.CYSATOREstimateXmlElement));
+        Assert.Equal("Resource", ChildNames(block.CYSATORResourceXmlElement));
+    }
+
+    [Fact]
+    public void WrappedBlocksWorkInTheirOwnDocument()
+    {
+        var estimates = new CYSATOREstimate();
+        estimates.Create();
+        var doc = estimates.XmlDocument;
+        var column = new Column(doc);
+        var resource = new Resource(doc);
+        resource.PutName("Cement");
+        column.PutResource(resource);
+
+        var reached = column.GetCYSATORResource(0).GetResource(0);
+        Assert.True(reached.PutPrice(30, "PLN"), reached.LastError);
+        Assert.Equal(30, resource.GetPrice());
+
+        var sections = Enumerable.Range(0, 2).Select(i => new Section(doc)).ToArray();
+        for (int i = 0; i < 2; i++)
+        {
+            var own = new Column(doc);
+            own.PutName("K" + i);
+            sections[i].PutColumnNS(own);
+        }
+        var group = sections[1].GetCYSATOROverheadsColumn(0);
+        Assert.Equal(1, group.ColumnCount());
+        Assert.True(group.GetColumn(0).PutName("K1 zmieniona"));
+        Assert.Equal("K0,K1 zmieniona", sections[0].GetColumn(0).GetName() + "," + sections[1].GetColumn(0).GetName());
+
+        var wrapped = new CYSATOREstimate();
+        wrapped.Create(doc.DocumentElement);
+        var estimate = new Estimate(doc);
+        estimate.Create();
+        wrapped.PutEstimate(estimate);
+        Assert.True(wrapped.GetEstimate(0).PutTitle("Hala"), wrapped.LastError);
+        Assert.Equal("Hala", estimate.GetTitle());
+    }
+
+    [Fact]
+    public void OverheadsCatalogueSavesLoadsAndReadsBack()
+    {
+        var catalogues = new CYSATOROverheadsCatalogue();
+        catalogues.Create();
+        var doc = catalogues.XmlDocument;
+        var catalogue = new Catalogue(doc);
+        catalogue.Create();
+        catalogue.PutName("Narzuty 2026");
+        catalogues.PutCatalogue(catalogue);
+        var chapter = new Chapter(doc, catalogue.CatalogueXmlElement);
+        chapter.Create();
+        chapter.PutName("Roboty ogólnobudowlane");
+        var factors = new Factors(doc);
+        factors.PutLabour(1.25);
+        factors.PutMaterial(1.1);
+        chapter.PutFactors(factors);
+        var group = new CYSATOROverheadsColumn();
+        group.Create(doc);
+        var column = new Column(doc);
+        column.PutName("Koszty pośrednie");
+        group.PutColumn(column);
+        chapter.PutCYSATORColumn(group);
+        catalogue.PutChapter(chapter);
+        string file = TempFile();
+        Assert.True(catalogues.Save(file));
+
+        var loaded = new CYSATOROverheadsCatalogue();
+        Assert.True(loaded.Load(file));
+        var back = loaded.GetCatalogue(0);
+        Assert.Equal("Narzuty 2026", back.GetName());
+        var backChapter = back.GetChapter(0);
+        Assert.Equal("Roboty ogólnobudowlane", backChapter.GetName());
+        Assert.Equal(1.25, backChapter.GetFactors().GetLabour());
+        Assert.Equal(1.1, backChapter.GetFactors().GetMaterial());
+        Assert.Equal(1, backChapter.CYSATORColumnCount());
+        Assert.Equal("Koszty pośrednie", backChapter.GetCYSATORColumn(0).GetColumn(0).GetName());
+    }
+
+    [Fact]
+    public void ModifyInsertsIntoItsOwnElement()
+    {
+        var catalogues = new CYSATOROverheadsCatalogue();
+        catalogues.Create();
+        var doc = catalogues.XmlDocument;
+        var catalogue = new Catalogue(doc);
+        catalogue.Create();
+        catalogues.PutCatalogue(catalogue);
+        foreach (var name in new[] { "A", "B", "X" })
+        {
+            var chapter = new Chapter(doc, catalogue.CatalogueXmlElement);
+            chapter.Create();
+            chapter.PutName(name);
+            if (name == "X") Assert.True(catalogue.ModifyChapter(1, chapter), catalogue.LastError);
+            else catalogue.PutChapter(chapter);
+        }
+        Assert.Equal("A,X,B", string.Join(",", Enumerable.Range(0, 3).Select(i => catalogue.GetChapter(i).GetName())));
+
+        var suppliers = NewSupplierBlock("Hurtownia", "Kraków");
+        var supplier = suppliers.GetSupplier(0);
+        var address = new Address(suppliers.XmlDocument, supplier.SupplierXmlElement);
+        address.Create();
+        address.PutCity("Gdańsk");
+        Assert.True(supplier.ModifyAddress(0, address), supplier.LastError);
+        Assert.Equal("Gdańsk,Kraków", supplier.GetAddress(0).GetCity() + "," + supplier.GetAddress(1).GetCity());
+
+        var estimates = new CYSATOREstimate();
+        estimates.Create();
+        var column = new Column(estimates.XmlDocument);
+        column.PutName("K");
+        column.PutResource(new Resource(estimates.XmlDocument));
+        var block = column.GetCYSATORResource(0);
+        var added = new Resource(estimates.XmlDocument);
+        added.PutName("Nowy");
+        Assert.True(block.ModifyResource(0, added), block.LastError);
+        Assert.Equal("Nowy", block.GetResource(0).GetName());
+        Assert.Equal(2, block.ResourceCount());
+
+        var extant = new Extant(estimates.XmlDocument);
+        extant.PutName("E1");
+        column.PutExtant(extant);
+        var before = new Extant(estimates.XmlDocument);
+        before.PutName("E0");
+        Assert.True(column.ModifyExtant(0, before), column.LastError);
+        Assert.Equal("E0", column.GetExtant(0).GetName());
+
+        var second = new CYSATORResource();
+        second.Create(estimates.XmlDocument, estimates.XmlDocument.DocumentElement);
+        Assert.True(column.ModifyCYSATORResource(0, second), column.LastError);
+        Assert.Equal("Name,ExtantLME,ExtantLME,resource:CYSATORResource,resource:CYSATORResource", ChildNames(column.ColumnXmlElement));
+        Assert.Same(second.CYSATORResourceXmlElement, column.ColumnXmlElement.SelectSingleNode("*[name()='resource:CYSATORResource']"));
+    }
+}
