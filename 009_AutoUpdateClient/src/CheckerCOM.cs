@@ -359,7 +359,7 @@ namespace AutoUpdateClient
     ///<summary>
     ///Klasa obslugujaca aktualizacje dla srodowisk COM
     ///</summary>
-    [Guid("5b5c7hVy-e361-4815-a136-c1567112c7c5"), ComVisible(true)]
+    [Guid("E691F4CA-A6DE-4CDF-93E2-E382F6A94F4A"), ComVisible(true)]
     [ClassInterface(ClassInterfaceType.None)]
     [ProgId("Dalnerix.AutoUpdateClient.Checker")]
     public class CheckerCOM : ICheckerCOM
