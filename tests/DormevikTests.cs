@@ -2,8 +2,10 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
 using DORMEVIK;
 using Xunit;
 using Reader = DORMEVIK.ConfigReader.ConfigReader;
@@ -105,5 +107,24 @@ public class DormevikTests
 
         Assert.True(changed.WaitOne(10000));
         Assert.Equal("Tabela", th.ToString());
+    }
+
+    [Fact]
+    public void BrowserControlShowsTheTreeAndLoadsAPickedTable()
+    {
+        var browser = new ucDORMEVIK(false);
+        browser.LoadData();
+        var tree = browser.Controls.Find("trvwLoadedDlls", true).OfType<TreeView>().Single();
+        Assert.Equal(6, tree.Nodes.Count);
+        TreeNode pipes = tree.Nodes[2];
+        Assert.Equal("Rurociągi/Rury stalowe", pipes.Text + "/" + pipes.Nodes[0].Text);
+
+        typeof(TreeView).GetMethod("OnAfterSelect", BindingFlags.NonPublic | BindingFlags.Instance)
+            .Invoke(tree, new object[] { new TreeViewEventArgs(pipes.Nodes[0], TreeViewAction.ByKeyboard) });
+
+        var grid = browser.Controls.Find("dgvChoosedTable", true).OfType<DataGridView>().Single();
+        Assert.Equal(4, grid.Columns.Count);
+        Assert.Equal(5, grid.Rows.Count);
+        Assert.Equal("0,359", grid.Rows[4].Cells[3].Value);
     }
 }
