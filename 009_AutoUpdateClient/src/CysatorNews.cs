@@ -78,21 +78,13 @@ namespace AutoUpdateClient.CysatorNews
     }
 
     [XmlType(Namespace = CysatorNews.Ns)]
-    public class AppInfo
+    public class AppInfo : AppBase
     {
-        [XmlElement(Order = 0)]
-        public string Name { get; set; }
-        [XmlElement(Order = 1)]
-        public string Link { get; set; }
-        [XmlElement(Order = 2)]
-        public string Monit { get; set; }
-        [XmlElement(Order = 3)]
-        public string Description { get; set; }
-        [XmlArray(Order = 4, IsNullable = true)]
+        [XmlArray(Order = 0, IsNullable = true)]
         public string[] Versions { get; set; }
-        [XmlElement(Order = 5)]
+        [XmlElement(Order = 1)]
         public bool IsCritical { get; set; }
-        [XmlElement(Order = 6)]
+        [XmlElement(Order = 2)]
         public string Updateurl { get; set; }
     }
 
