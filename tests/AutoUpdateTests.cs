@@ -74,6 +74,7 @@ public class AutoUpdateTests : IClassFixture<UpdateServerFixture>
         UpdateInfo info = updater.GetUpdateInfo();
 
         Assert.Equal(UpdateInfo.Typ.Aktualizacja, info.Rodzaj);
+        Assert.Equal("5.2.0", info.Version);
         Assert.Equal(new[] { "5.1.0", "5.2.0" }, info.Versions);
         Assert.True(info.IsCritical);
         Assert.Equal(update.FileUrl("kosztorysant-5.2.0.upd"), info.UpdateUrl);
