@@ -147,18 +147,30 @@ public class AutoUpdateTests : IClassFixture<UpdateServerFixture>
     }
 
     [Fact]
-    public void SecondDownloadWhileOneRunsRaisesReRunAndFails()
+    public void SecondDownloadWhileOneRunsRaisesReRunAndFailsAndCancelEndsIt()
     {
+        // A server that takes the connection and never answers keeps the first download running.
+        var silent = new TcpListener(IPAddress.Loopback, 0);
+        silent.Start();
         IUpdater updater = new CysatorUpdater(update.Server.Address);
         var done = new ManualResetEvent(false);
+        AsyncCompletedEventArgs completed = null;
         int reRuns = 0;
         updater.DownloadReRun += () => reRuns++;
-        updater.DownloadFileCompleted += (s, e) => done.Set();
-
-        Assert.True(updater.BeginDownload(update.FileUrl("kosztorysant-5.2.0.upd"), TempFile()));
-        Assert.False(updater.BeginDownload(update.FileUrl("kosztorysant-5.1.0.upd"), TempFile()));
-        Assert.Equal(1, reRuns);
-        Assert.True(done.WaitOne(20000));
+        updater.DownloadFileCompleted += (s, e) => { completed = e; done.Set(); };
+        try
+        {
+            Assert.True(updater.BeginDownload("http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/files/wolny.upd", TempFile()));
+            Assert.False(updater.BeginDownload(update.FileUrl("kosztorysant-5.1.0.upd"), TempFile()));
+            Assert.Equal(1, reRuns);
+            updater.CancelDownload();
+            Assert.True(done.WaitOne(20000));
+            Assert.True(completed.Cancelled);
+        }
+        finally
+        {
+            silent.Stop();
+        }
     }
 
     [Fact]

@@ -8,41 +8,15 @@ using System.Net;
 using System.Text;
 using System.Threading;
 
-public class AppInsightsReceiver
+public class AppInsightsReceiver : LoopbackServer
 {
-    private readonly HttpListener listener = new HttpListener();
-
     public event Action<string> ItemReceived;
 
-    public AppInsightsReceiver(int port)
+    public AppInsightsReceiver(int port) : base(port)
     {
-        listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
     }
 
-    public void Start()
-    {
-        listener.Start();
-        new Thread(Serve) { IsBackground = true }.Start();
-    }
-
-    public void Stop()
-    {
-        listener.Close();
-    }
-
-    private void Serve()
-    {
-        while (listener.IsListening)
-        {
-            HttpListenerContext context;
-            try { context = listener.GetContext(); }
-            catch (HttpListenerException) { return; }
-            catch (ObjectDisposedException) { return; }
-            Handle(context);
-        }
-    }
-
-    private void Handle(HttpListenerContext context)
+    protected override void Handle(HttpListenerContext context)
     {
         int count = 0;
         if (context.Request.HttpMethod == "POST" && context.Request.Url.AbsolutePath.TrimEnd('/') == "/v2/track")
@@ -68,7 +42,6 @@ public class AppInsightsReceiver
         byte[] answer = Encoding.UTF8.GetBytes("{\"itemsReceived\":" + count + ",\"itemsAccepted\":" + count + ",\"errors\":[]}");
         context.Response.ContentType = "application/json";
         context.Response.OutputStream.Write(answer, 0, answer.Length);
-        context.Response.Close();
     }
 
     public static void Main(string[] args)

@@ -11,50 +11,23 @@ using System.Text;
 using System.Threading;
 using System.Xml.Linq;
 
-public class UpdateServer
+public class UpdateServer : LoopbackServer
 {
     private static readonly XNamespace Ns = "http://tempuri.org/";
     private static readonly XNamespace Soap = "http://schemas.xmlsoap.org/soap/envelope/";
-    private readonly HttpListener listener = new HttpListener();
     private readonly XElement catalogue;
     private readonly string filesDir;
 
-    public UpdateServer(int port, string cataloguePath)
+    public UpdateServer(int port, string cataloguePath) : base(port)
     {
         catalogue = XElement.Load(cataloguePath);
         filesDir = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(cataloguePath)), "files");
-        listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
         Address = "http://127.0.0.1:" + port + "/patch.asmx";
     }
 
     public string Address { get; private set; }
 
-    public void Start()
-    {
-        listener.Start();
-        new Thread(Serve) { IsBackground = true }.Start();
-    }
-
-    public void Stop()
-    {
-        listener.Close();
-    }
-
-    private void Serve()
-    {
-        while (listener.IsListening)
-        {
-            HttpListenerContext context;
-            try { context = listener.GetContext(); }
-            catch (HttpListenerException) { return; }
-            catch (ObjectDisposedException) { return; }
-            try { Handle(context); }
-            catch (Exception e) { Console.Error.WriteLine(e); context.Response.StatusCode = 500; }
-            context.Response.Close();
-        }
-    }
-
-    private void Handle(HttpListenerContext context)
+    protected override void Handle(HttpListenerContext context)
     {
         string path = context.Request.Url.AbsolutePath;
         string baseUrl = "http://" + context.Request.Url.Authority + "/files/";
