@@ -105,6 +105,10 @@ public class DalviLorEstimateTests
         var loaded = new CYSATOREstimate();
         Assert.True(loaded.LoadEncrypted(file), loaded.LastError);
         Assert.Equal("Budynek", loaded.GetEstimate(0).GetTitle());
+        Assert.True(loaded.GetEstimate(0).PutTitle("Hala"));
+        Assert.True(loaded.SaveEncrypted(file), loaded.LastError);
+        Assert.True(loaded.LoadEncrypted(file), loaded.LastError);
+        Assert.Equal("Hala", loaded.GetEstimate(0).GetTitle());
     }
 
     [Fact]
@@ -145,6 +149,7 @@ public class DalviLorEstimateTests
         Assert.Equal(1, estimate.GetColumnCount());
         Assert.Equal(1, a.GetColumnCount());
         Assert.Equal(1, nested.GetColumnCount());
+        Assert.Equal("S", a.GetCYSATOROverheadsColumn(0).GetColumn(0).GetName());
 
         estimate.PutFeature(NewFeature(doc, "F", "1"), false);
         estimate.PutFeature(NewFeature(doc, "F", "2"), true);
@@ -162,6 +167,32 @@ public class DalviLorEstimateTests
         a.PutSection(c);
         Assert.True(a.InsertSection(NewSection(doc, "Y"), 1));
         Assert.Equal("A.1,Y,C", string.Join(",", Enumerable.Range(0, 3).Select(i => a.GetSection(i).GetDescription())));
+    }
+
+    [Fact]
+    public void AnIndexEqualToTheCountPutsAfterTheLastOfItsKind()
+    {
+        Estimate estimate;
+        var doc = NewRoot(out estimate).XmlDocument;
+        var a = NewSection(doc, "A");
+        estimate.PutSection(a);
+        var valneza = new EstimateValneza(estimate);
+        var entries = new[] { "Cement", "Piasek", "Wapno" }.Select(name =>
+        {
+            var entry = new NakladyKosztorysu(doc);
+            entry.PutNazwa(name);
+            return entry;
+        }).ToArray();
+        valneza.PutNaklady(entries[0]);
+        valneza.PutNaklady(entries[1]);
+        Assert.True(valneza.InsertNaklady(entries[2], 2), valneza.LastError);
+        Assert.Equal("naklad_kosztorysu,naklad_kosztorysu,naklad_kosztorysu,Title,Section", ChildNames(estimate.EstimateXmlElement));
+        Assert.Equal("Wapno", valneza.GetNaklady(2).GetNazwa());
+
+        a.PutSection(NewSection(doc, "A.1"));
+        a.PutSummary(new Summary(doc));
+        Assert.True(a.InsertSection(NewSection(doc, "A.2"), 1), a.LastError);
+        Assert.Equal("Description,Section,Section,Summary", ChildNames(a.SectionXmlElement));
     }
 
     [Fact]
@@ -183,6 +214,22 @@ public class DalviLorEstimateTests
         column.PutFeature(NewFeature(doc, "F", "2"), true);
         Assert.Equal("2", column.GetFeature("F").GetValue());
         Assert.Equal("nested", first.GetFeature("F").GetValue());
+    }
+
+    [Fact]
+    public void ResourceFeatureOverwriteSeesOnlyItsOwnFeatures()
+    {
+        Estimate estimate;
+        var doc = NewRoot(out estimate).XmlDocument;
+        var r1 = new Resource(doc);
+        var r1a = new Resource(doc);
+        r1.PutFeature("Waga", "10", false);
+        r1.PutResource(r1a);
+        r1a.PutFeature("Kolor", "czerwony", false);
+
+        Assert.True(r1.PutFeature("Kolor", "niebieski", true), r1.LastError);
+        Assert.Equal("niebieski", r1.GetFeature("Kolor").GetValue());
+        Assert.Equal("czerwony", r1a.GetFeature("Kolor").GetValue());
     }
 
     [Fact]

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using System.Xml;
 using DalviLor;
 using Xunit;
@@ -62,6 +64,14 @@ public class DalviLorPriceListTests
         var supplier = suppliers.GetSupplier(0);
         Assert.Equal("Hurtownia", supplier.GetName());
         Assert.Equal("Kraków", supplier.GetAddress(0).GetCity());
+        var added = new Supplier(loaded.XmlDocument);
+        added.PutName("Skład");
+        Assert.True(suppliers.PutSupplier(added), suppliers.LastError);
+        var first = new Supplier(loaded.XmlDocument);
+        first.PutName("Tartak");
+        Assert.True(suppliers.ModifySupplier(0, first), suppliers.LastError);
+        Assert.Equal("Tartak,Hurtownia,Skład", string.Join(",", Enumerable.Range(0, 3).Select(i => suppliers.GetSupplier(i).GetName())));
+        Assert.Equal("resource:CYSATORResource,supplier:CYSATORSupplier", ChildNames(loaded.XmlDocument.DocumentElement));
         var resources = loaded.GetCYSATORResource();
         Assert.Equal(1, resources.ResourceCount());
         Assert.Equal("Cement", resources.GetResource(0).GetName());
@@ -131,6 +141,13 @@ public class DalviLorPriceListTests
         Assert.Equal(1, group.ColumnCount());
         Assert.True(group.GetColumn(0).PutName("K1 zmieniona"));
         Assert.Equal("K0,K1 zmieniona", sections[0].GetColumn(0).GetName() + "," + sections[1].GetColumn(0).GetName());
+        var added = new Column(doc);
+        added.PutName("K2");
+        Assert.True(group.PutColumn(added), group.LastError);
+        var before = new Column(doc);
+        before.PutName("K1a");
+        Assert.True(group.ModifyColumn(0, before), group.LastError);
+        Assert.Equal("K1a,K1 zmieniona,K2", string.Join(",", Enumerable.Range(0, 3).Select(i => sections[1].GetColumn(i).GetName())));
 
         var wrapped = new CYSATOREstimate();
         wrapped.Create(doc.DocumentElement);
@@ -139,6 +156,72 @@ public class DalviLorPriceListTests
         wrapped.PutEstimate(estimate);
         Assert.True(wrapped.GetEstimate(0).PutTitle("Hala"), wrapped.LastError);
         Assert.Equal("Hala", estimate.GetTitle());
+    }
+
+    [Fact]
+    public void WrappedBlocksReadTheirOwnVersionAndHeader()
+    {
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("pl-PL");
+        var priceList = new CYSATORPriceList();
+        priceList.Create();
+        priceList.PutVersion(3);
+        priceList.PutVendor("Cennik PL");
+        priceList.PutHeader("H-PL");
+        var block = NewResourceBlock("Cement");
+        block.PutVersion(2.5);
+        block.PutNamespaceInfo("urn:res");
+        block.PutVendor("Cennik RES");
+        block.PutHeader("H-RES");
+        block.PutDescriptionInfo("Opis RES");
+        priceList.PutCYSATORResource(block);
+
+        var wrapped = priceList.GetCYSATORResource();
+        Assert.Equal("2,5|urn:res|Cennik RES|H-RES|Opis RES", string.Join("|", wrapped.GetVersion(), wrapped.GetNamespaceInfo(),
+            wrapped.GetVendor(), wrapped.GetHeader(), wrapped.GetDescriptionInfo()));
+        Assert.Equal("3|Cennik PL|2,5", string.Join("|", priceList.GetVersion(), priceList.GetVendor(), block.GetVersion()));
+
+        var doc = new XmlDocument();
+        doc.LoadXml("<Section Version=\"3\"><Vendor>Sekcja</Vendor><ovColumn:CYSATOROverheadsColumn xmlns:ovColumn=\"urn:CYSATOR3overheadsColumnBASE\"" +
+            " Version=\"2.5\" Namespace=\"urn:kol\"><Vendor>Kolumny</Vendor><Header>H-KOL</Header><Description>Opis KOL</Description>" +
+            "</ovColumn:CYSATOROverheadsColumn></Section>");
+        var section = new Section(doc);
+        section.Create(doc.DocumentElement);
+        var group = section.GetCYSATOROverheadsColumn(0);
+        Assert.Equal("2,5|urn:kol|Kolumny|H-KOL|Opis KOL", string.Join("|", group.GetVersion(), group.GetNamespaceInfo(),
+            group.GetVendor(), group.GetHeader(), group.GetDescriptionInfo()));
+    }
+
+    [Fact]
+    public void EachChapterHoldsItsOwnColumnGroupAfterItsFactors()
+    {
+        var catalogues = new CYSATOROverheadsCatalogue();
+        catalogues.Create();
+        var doc = catalogues.XmlDocument;
+        var catalogue = new Catalogue(doc);
+        catalogue.Create();
+        catalogues.PutCatalogue(catalogue);
+        foreach (var name in new[] { "A", "B" })
+        {
+            var chapter = new Chapter(doc, catalogue.CatalogueXmlElement);
+            chapter.Create();
+            chapter.PutName(name);
+            var factors = new Factors(doc);
+            factors.PutLabour(1.2);
+            chapter.PutFactors(factors);
+            catalogue.PutChapter(chapter);
+            var group = new CYSATOROverheadsColumn();
+            group.Create(doc);
+            var column = new Column(doc);
+            column.PutName("K" + name);
+            group.PutColumn(column);
+            Assert.True(chapter.PutCYSATORColumn(group), chapter.LastError);
+        }
+
+        foreach (var chapter in new[] { catalogue.GetChapter(0), catalogue.GetChapter(1) })
+        {
+            Assert.Equal("Name,Factors,ovColumn:CYSATOROverheadsColumn", ChildNames(chapter.ChapterXmlElement));
+            Assert.Equal("K" + chapter.GetName(), chapter.GetCYSATORColumn(0).GetColumn(0).GetName());
+        }
     }
 
     [Fact]

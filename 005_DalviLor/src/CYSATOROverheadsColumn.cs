@@ -169,15 +169,16 @@ namespace DalviLor
         }
 
 		/// <summary>
-		/// Inserts before the Column at nIdx without removing it. An out-of-range nIdx appends at
-		/// the end.
+		/// Inserts before the Column at nIdx of the wrapped element, or of the root when there is
+		/// none, without removing it. An out-of-range nIdx appends at the end.
 		/// </summary>
 		public bool ModifyColumn(int nIdx, Column column)
 		{
 			try
 			{
-				XmlNode inxmlColumn = m_xmlDoc.DocumentElement.GetElementsByTagName(TAG_COLUMN).Item(nIdx);
-				m_xmlDoc.DocumentElement.InsertBefore(column.ColumnXmlElement, inxmlColumn);
+				XmlNode parent      = m_xmlObj ?? m_xmlDoc.DocumentElement;
+				XmlNode inxmlColumn = parent.SelectNodes(TAG_COLUMN).Item(nIdx);
+				parent.InsertBefore(column.ColumnXmlElement, inxmlColumn);
 											
 				return true;
 			}
@@ -189,15 +190,15 @@ namespace DalviLor
 		}
 
 		/// <summary>
-		/// Appends under m_xmlParentNode when it is set. Otherwise it appends under the document
-		/// root.
+		/// Appends under m_xmlParentNode when it is set. Otherwise it appends under the wrapped
+		/// element, or the document root when there is none.
 		/// </summary>
 		public bool PutColumn(Column column)
 		{
 			try
 			{
 				if (m_xmlParentNode == null)
-				    m_xmlDoc.DocumentElement.AppendChild(column.ColumnXmlElement);
+				    (m_xmlObj ?? m_xmlDoc.DocumentElement).AppendChild(column.ColumnXmlElement);
 				else
 				    m_xmlParentNode.AppendChild(column.ColumnXmlElement);
 				
@@ -251,10 +252,10 @@ namespace DalviLor
         {
             try
             {
-                if (this.m_xmlDoc != null)
+                if (this.m_xmlObj == null)
                     return base.GetVersion();
                 else
-                    return Convert.ToDouble(this.m_xmlObj.Attributes.GetNamedItem(ATT_VERSION).InnerText);
+                    return Convert.ToDouble(this.m_xmlObj.Attributes.GetNamedItem(ATT_VERSION).InnerText.Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator));
 
             }
             catch (Exception ex)
@@ -268,7 +269,7 @@ namespace DalviLor
         {
             try
             {
-                if (this.m_xmlDoc != null)
+                if (this.m_xmlObj == null)
                     return base.GetNamespaceInfo();
                 else
                     return this.m_xmlObj.Attributes.GetNamedItem(ATT_NAMESPACE).InnerText;
@@ -284,7 +285,7 @@ namespace DalviLor
         {
             try
             {
-                if (this.m_xmlDoc != null)
+                if (this.m_xmlObj == null)
                     return base.GetVendor();
                 else
                     return ((XmlElement)this.m_xmlObj).GetElementsByTagName(TAG_VENDOR).Item(0).InnerText;
@@ -300,7 +301,7 @@ namespace DalviLor
         {
             try
             {
-                if (this.m_xmlDoc != null)
+                if (this.m_xmlObj == null)
                     return base.GetHeader();
                 else
                     return ((XmlElement)this.m_xmlObj).GetElementsByTagName(TAG_HEADER).Item(0).InnerText;
@@ -317,7 +318,7 @@ namespace DalviLor
         {
             try
             {
-                if (this.m_xmlDoc != null)
+                if (this.m_xmlObj == null)
                     return base.GetDescriptionInfo();
                 else
                     return ((XmlElement)this.m_xmlObj).GetElementsByTagName(TAG_DESCRIPTION).Item(0).InnerText;

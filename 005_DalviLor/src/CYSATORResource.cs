@@ -271,7 +271,7 @@ namespace DalviLor
 		{
 			try
 			{
-				if (m_xmlDoc != null)
+				if (m_xmlObj == null)
 					return base.GetVersion();
 				else
 					return Convert.ToDouble(m_xmlObj.Attributes.GetNamedItem(ATT_VERSION).InnerText.Replace(".",CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator));
@@ -290,7 +290,7 @@ namespace DalviLor
 		{
 			try
 			{
-				if (m_xmlDoc != null)
+				if (m_xmlObj == null)
 					return base.GetNamespaceInfo();
 				else
 					return m_xmlObj.Attributes.GetNamedItem(ATT_NAMESPACE).InnerText;
@@ -309,7 +309,7 @@ namespace DalviLor
 		{
 			try
 			{
-				if (m_xmlDoc != null)
+				if (m_xmlObj == null)
 					return base.GetVendor();
 				else
 				{
@@ -333,7 +333,7 @@ namespace DalviLor
 		{
 			try
 			{
-				if (m_xmlDoc != null)
+				if (m_xmlObj == null)
 					return base.GetHeader();
 				else
 				{
@@ -355,7 +355,7 @@ namespace DalviLor
 		{
 			try
 			{
-				if (m_xmlDoc != null)
+				if (m_xmlObj == null)
 					return base.GetDescriptionInfo();
 				else
 				{

@@ -112,13 +112,15 @@ namespace DalviLor
 		{
 			try
 			{
-				// The index counts Supplier elements anywhere under the root in document order;
-				// out of range gives null, so the new node is appended at the end.
-				XmlNode nodeAfter = m_xmlDoc.DocumentElement.GetElementsByTagName(TAG_SUPPLIER).Item(nIdx);
+				// The index counts the Supplier children of the wrapped element, or of the root
+				// when there is none; out of range gives null, so the new node is appended at the
+				// end.
+				XmlNode parent    = m_xmlObj ?? m_xmlDoc.DocumentElement;
+				XmlNode nodeAfter = parent.SelectNodes(TAG_SUPPLIER).Item(nIdx);
 				XmlNode newNode   = supplier.SupplierXmlElement;
 				// The supplier goes before the indexed one and nothing is removed, so the count
 				// rises by one.
-				m_xmlDoc.DocumentElement.InsertBefore(newNode,nodeAfter);
+				parent.InsertBefore(newNode,nodeAfter);
 				return true;
 			}
 			catch (Exception e)
@@ -136,9 +138,10 @@ namespace DalviLor
 		{
 			try
 			{
-				// The supplier node is appended as is; AppendChild throws when it belongs to
-				// another document, and that shows up as false.
-				m_xmlDoc.DocumentElement.AppendChild(supplier.SupplierXmlElement);
+				// The supplier node is appended as is to the wrapped element, or to the root when
+				// there is none; AppendChild throws when it belongs to another document, and that
+				// shows up as false.
+				(m_xmlObj ?? m_xmlDoc.DocumentElement).AppendChild(supplier.SupplierXmlElement);
 				return true;
 			}
 			catch (Exception e)

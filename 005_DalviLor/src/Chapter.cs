@@ -313,26 +313,25 @@ namespace DalviLor
 			}
 		}
         /// <summary>
-        /// The column element is taken from the column's own document. It is inserted without
-        /// ImportNode, so this only works when that document is the same object as m_xmlDoc;
-        /// otherwise the exception turns into a false return.
+        /// The given group's own element is inserted without ImportNode, so this only works when
+        /// its document is the same object as m_xmlDoc; otherwise the exception turns into a false
+        /// return.
         /// </summary>
         public bool PutCYSATORColumn(CYSATOROverheadsColumn cysatorColumn)
         {
             try
             {
-                XmlElement elColumn = (XmlElement)cysatorColumn.XmlDocument.GetElementsByTagName(NS_COL_PREFIX + ":" + TAG_ATHCOLUMN).Item(0);
+                XmlElement elColumn = (XmlElement)(cysatorColumn.CYSATORColumnXmlElement ?? cysatorColumn.CYSATORColumnParentNode);
 
                 if (m_xmlObj.ChildNodes.Count > 0)
                 {
                     XmlNode sibNode = null;
                     for (int i = 0; i < m_xmlObj.ChildNodes.Count; i++)
                     {
-                        // TAG_FACTORS is missing from this list. A column placed right after
-                        // Factors with nothing after it would go before Factors.
                         if (m_xmlObj.ChildNodes.Item(i).Name == TAG_NAME ||
                             m_xmlObj.ChildNodes.Item(i).Name == TAG_DESCRIPTION ||
                             m_xmlObj.ChildNodes.Item(i).Name == TAG_BASE ||
+                            m_xmlObj.ChildNodes.Item(i).Name == TAG_FACTORS ||
                             m_xmlObj.ChildNodes.Item(i).Name == TAG_CHAPTER ||
                             m_xmlObj.ChildNodes.Item(i).Name == (NS_COL_PREFIX + ":" + TAG_ATHCOLUMN))
                             sibNode = m_xmlObj.ChildNodes.Item(i);

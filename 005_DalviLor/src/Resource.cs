@@ -778,7 +778,7 @@ namespace DalviLor
                         if (bOverwrite == true)
                         {
                             //przeszukuje w celu znalezienia feature'a o wybranej nazwie
-                            foreach ( XmlNode node in ((XmlElement)this.m_xmlObj).GetElementsByTagName(Resource.TAG_FEATURE) )
+                            foreach ( XmlNode node in this.m_xmlObj.SelectNodes(Resource.TAG_FEATURE) )
                             {
                                 //jeżeli zgadza się nazwa to zamienia
                                 if (node.Attributes.GetNamedItem(Resource.ATT_NAME).InnerText == strName)

@@ -680,13 +680,12 @@ namespace DalviLor
         {
             try
             {
-                // This section's own Sections are indexed 0-based. If nIdx equals the count,
-                // Item returns null and InsertBefore with a null reference appends at the end of
-                // this element. If nIdx is larger, PutSection is used instead.
+                // This section's own Sections are indexed 0-based. If nIdx is at or past the
+                // count, PutSection is used instead.
                 XmlNodeList sections = m_xmlObj.SelectNodes(Section.TAG_SECTION);
                 if (sections.Count > 0)
                 {
-                    if (nIdx > sections.Count)
+                    if (nIdx >= sections.Count)
                     {
                         return PutSection(sec);
                     }
@@ -737,7 +736,7 @@ namespace DalviLor
             try
             {
                 CYSATOROverheadsColumn cysatorColumn = new CYSATOROverheadsColumn();
-                XmlNodeList columns = ((XmlElement)(m_xmlObj)).GetElementsByTagName(NS_COL_PREFIX + ":" + TAG_ATHCOLUMN);
+                XmlNodeList columns = m_xmlObj.SelectNodes("*[name()='" + NS_COL_PREFIX + ":" + TAG_ATHCOLUMN + "']");
                 // When this section has no ColumnX group, the search climbs ancestors until it
                 // reaches one in the estimate base namespace and takes that element's first group,
                 // ignoring nIdx. If no ancestor has that namespace, the walk reaches null and the
@@ -753,8 +752,8 @@ namespace DalviLor
                 }
                 else
                 {
-                    // Groups are searched at any depth. An index out of range gives a null node,
-                    // so Create is called with null.
+                    // Only this section's own groups are searched. An index out of range gives a
+                    // null node, so Create is called with null.
                     cysatorColumn.Create(columns.Item(nIdx));		
                 }
 

@@ -179,6 +179,7 @@ namespace DalviLor
 
                 encStream.Close();
                 ms.Close();
+                fin.Close();
 
                 return true;
             }

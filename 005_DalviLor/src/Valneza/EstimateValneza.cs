@@ -69,11 +69,10 @@ namespace DalviLor.Valneza
 				XmlNodeList xmlNl = ((XmlElement)this.m_xmlObj).GetElementsByTagName(TAG_NAKLAD_KOSZTORYSU);
 				if (xmlNl.Count > 0)
 				{
-                    // If nIdx equals Count, Item(nIdx) is null and InsertBefore appends at the end
-                    // of the estimate element, not after the last entry. Only nIdx greater than
-                    // Count takes the PutNaklady path. nIdx is zero-based: for example, with 3
-                    // entries, 0 inserts before the first and 3 appends.
-                    if(nIdx>xmlNl.Count)
+                    // nIdx at or past Count takes the PutNaklady path, after the last entry. nIdx
+                    // is zero-based: for example, with 3 entries, 0 inserts before the first and 3
+                    // puts after the last.
+                    if(nIdx>=xmlNl.Count)
                     {
                         return PutNaklady(naklady);
                     }
