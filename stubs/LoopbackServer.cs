@@ -33,7 +33,7 @@ public abstract class LoopbackServer
             catch (HttpListenerException) { return; }
             catch (ObjectDisposedException) { return; }
             try { Handle(context); }
-            catch (Exception e) { Console.Error.WriteLine(e); context.Response.StatusCode = 500; }
+            catch (Exception e) { Console.Error.WriteLine(e); try { context.Response.StatusCode = 500; } catch (InvalidOperationException) { } }
             context.Response.Close();
         }
     }

@@ -131,19 +131,20 @@ public class AutoUpdateTests : IClassFixture<UpdateServerFixture>
     public void DownloadCompletesWithTheFilesBytes()
     {
         IUpdater updater = new CysatorUpdater(update.Server.Address);
+        byte[] expected = File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "files", "cenniki-2.0.0.upd"));
         var done = new ManualResetEvent(false);
+        var allReceived = new ManualResetEvent(false);
         AsyncCompletedEventArgs completed = null;
-        long received = 0;
-        updater.DownloadProgressChanged += (s, e) => received = e.BytesReceived;
+        // Progress and completion come on separate pool threads, in no fixed order.
+        updater.DownloadProgressChanged += (s, e) => { if (e.BytesReceived == expected.Length) allReceived.Set(); };
         updater.DownloadFileCompleted += (s, e) => { completed = e; done.Set(); };
         string local = TempFile();
 
         Assert.True(updater.BeginDownload(update.FileUrl("cenniki-2.0.0.upd"), local));
         Assert.True(done.WaitOne(20000));
         Assert.Null(completed.Error);
-        byte[] expected = File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "files", "cenniki-2.0.0.upd"));
         Assert.Equal(expected, File.ReadAllBytes(local));
-        Assert.Equal(expected.Length, received);
+        Assert.True(allReceived.WaitOne(20000));
     }
 
     [Fact]
@@ -186,7 +187,7 @@ public class AutoUpdateTests : IClassFixture<UpdateServerFixture>
         Assert.Equal(new[] { 1, 2 }, checker.GetMarketingInfo(new[] { 1 }, 0).Select(m => m.Id));
 
         var done = new ManualResetEvent(false);
-        UpdCliErrorInfo error = null;
+        IUpdCliErrorInfo error = null;
         checker.DownloadFileCompleted += (cancelled, errInfo) => { error = errInfo; done.Set(); };
         Assert.True(checker.Download(update.FileUrl("brak.upd"), TempFile()));
         Assert.True(done.WaitOne(20000));

@@ -126,5 +126,12 @@ public class DormevikTests
         Assert.Equal(4, grid.Columns.Count);
         Assert.Equal(5, grid.Rows.Count);
         Assert.Equal("0,359", grid.Rows[4].Cells[3].Value);
+
+        var shown = tree.Nodes.Cast<TreeNode>().SelectMany(n => n.Nodes.Cast<TreeNode>()).Select(n => n.Tag).ToList();
+        browser.LoadData();
+        var handler = typeof(TableHandler).GetField("TableDataChanged", BindingFlags.NonPublic | BindingFlags.Instance);
+        Assert.All(shown, t => Assert.Null(handler.GetValue(t)));
+        Assert.All(tree.Nodes.Cast<TreeNode>().SelectMany(n => n.Nodes.Cast<TreeNode>()),
+            n => Assert.Same(browser, ((EventHandler)handler.GetValue(n.Tag)).GetInvocationList().Single().Target));
     }
 }

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 namespace AutoUpdateClient
 {
     [ComVisible(true)]
-    public delegate void AsyncCompletedEventHandlerCOM(bool cancelled, UpdCliErrorInfo errInfo);
+    public delegate void AsyncCompletedEventHandlerCOM(bool cancelled, IUpdCliErrorInfo errInfo);
 
     [ComVisible(true)]
     public delegate void DownloadProgressChangedEventHandlerCOM(long bytesReceived, long totalBytesToReceive, int progressPercentage);

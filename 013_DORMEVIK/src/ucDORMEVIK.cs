@@ -27,7 +27,11 @@ namespace DORMEVIK
 		public void LoadData()
 		{
 			dormevik.ReadConfig();
-			// Clearing first keeps a reload from duplicating nodes.
+			// The tables shown so far stop calling this control; clearing keeps a reload from
+			// duplicating nodes.
+			foreach (TreeNode tnOld in this.trvwLoadedDlls.Nodes)
+				foreach (TreeNode tnOldChild in tnOld.Nodes)
+					((TableHandler)tnOldChild.Tag).TableDataChanged -= new EventHandler(this.th_TableDataChanged);
 			this.trvwLoadedDlls.Nodes.Clear();
 			TreeNode tnParent, tnChild;
 			foreach (DORMEVIKGeneral.RodzajNakladu rn in dormevik.RodzajeNakladu)
