@@ -47,6 +47,18 @@ public class DalviLorPriceListTests
         return block;
     }
 
+    // A catalogues document holding one empty catalogue.
+    static Catalogue NewCatalogue(out XmlDocument doc)
+    {
+        var catalogues = new CYSATOROverheadsCatalogue();
+        catalogues.Create();
+        doc = catalogues.XmlDocument;
+        var catalogue = new Catalogue(doc);
+        catalogue.Create();
+        catalogues.PutCatalogue(catalogue);
+        return catalogue;
+    }
+
     [Fact]
     public void PriceListSavesLoadsAndReadsBack()
     {
@@ -194,12 +206,8 @@ public class DalviLorPriceListTests
     [Fact]
     public void EachChapterHoldsItsOwnColumnGroupAfterItsFactors()
     {
-        var catalogues = new CYSATOROverheadsCatalogue();
-        catalogues.Create();
-        var doc = catalogues.XmlDocument;
-        var catalogue = new Catalogue(doc);
-        catalogue.Create();
-        catalogues.PutCatalogue(catalogue);
+        XmlDocument doc;
+        var catalogue = NewCatalogue(out doc);
         foreach (var name in new[] { "A", "B" })
         {
             var chapter = new Chapter(doc, catalogue.CatalogueXmlElement);
@@ -266,12 +274,8 @@ public class DalviLorPriceListTests
     [Fact]
     public void ModifyInsertsIntoItsOwnElement()
     {
-        var catalogues = new CYSATOROverheadsCatalogue();
-        catalogues.Create();
-        var doc = catalogues.XmlDocument;
-        var catalogue = new Catalogue(doc);
-        catalogue.Create();
-        catalogues.PutCatalogue(catalogue);
+        XmlDocument doc;
+        var catalogue = NewCatalogue(out doc);
         foreach (var name in new[] { "A", "B", "X" })
         {
             var chapter = new Chapter(doc, catalogue.CatalogueXmlElement);
