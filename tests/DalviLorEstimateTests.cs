@@ -44,6 +44,13 @@ public class DalviLorEstimateTests
         return feature;
     }
 
+    static NakladyKosztorysu NewEntry(XmlDocument doc, string name)
+    {
+        var entry = new NakladyKosztorysu(doc);
+        entry.PutNazwa(name);
+        return entry;
+    }
+
     static string ChildNames(XmlNode node)
     {
         return string.Join(",", node.ChildNodes.Cast<XmlNode>().Select(n => n.Name));
@@ -177,15 +184,9 @@ public class DalviLorEstimateTests
         var a = NewSection(doc, "A");
         estimate.PutSection(a);
         var valneza = new EstimateValneza(estimate);
-        var entries = new[] { "Cement", "Piasek", "Wapno" }.Select(name =>
-        {
-            var entry = new NakladyKosztorysu(doc);
-            entry.PutNazwa(name);
-            return entry;
-        }).ToArray();
-        valneza.PutNaklady(entries[0]);
-        valneza.PutNaklady(entries[1]);
-        Assert.True(valneza.InsertNaklady(entries[2], 2), valneza.LastError);
+        valneza.PutNaklady(NewEntry(doc, "Cement"));
+        valneza.PutNaklady(NewEntry(doc, "Piasek"));
+        Assert.True(valneza.InsertNaklady(NewEntry(doc, "Wapno"), 2), valneza.LastError);
         Assert.Equal("naklad_kosztorysu,naklad_kosztorysu,naklad_kosztorysu,Title,Section", ChildNames(estimate.EstimateXmlElement));
         Assert.Equal("Wapno", valneza.GetNaklady(2).GetNazwa());
 
@@ -269,8 +270,7 @@ public class DalviLorEstimateTests
         var valneza = new EstimateValneza(estimate);
         foreach (var name in new[] { "Cement", "Piasek" })
         {
-            var entry = new NakladyKosztorysu(doc);
-            entry.PutNazwa(name);
+            var entry = NewEntry(doc, name);
             entry.PutIlosc(2.5);
             valneza.PutNaklady(entry);
         }

@@ -61,6 +61,7 @@ public class UpdateServer : LoopbackServer
         var newer = program == null || version == null ? new XElement[0]
             : program.Elements("version").Where(v => VersionOf(v) > new Version(version)).OrderBy(VersionOf).ToArray();
         XElement newest = newer.LastOrDefault();
+        Func<string, string> anyNewer = kind => newer.Any(v => (string)v.Attribute("kind") == kind) ? "true" : "false";
         switch (operation)
         {
             case "GetProgramInfo":
@@ -72,13 +73,13 @@ public class UpdateServer : LoopbackServer
             case "GetNewestVersion":
                 return newest == null ? null : AppBase(newest, baseUrl);
             case "IsCriticalPatchAvailable":
-                return newer.Any(v => (string)v.Attribute("kind") == "critical") ? "true" : "false";
+                return anyNewer("critical");
             case "IsRecomendedPatchAvailable":
-                return newer.Any(v => (string)v.Attribute("kind") == "recommended") ? "true" : "false";
+                return anyNewer("recommended");
             case "GetUpdateInfo":
                 return newest == null ? null : AppBase(newest, baseUrl).Concat(new object[] {
                     new XElement(Ns + "Versions", newer.Select(v => new XElement(Ns + "string", (string)v.Attribute("name")))),
-                    new XElement(Ns + "IsCritical", newer.Any(v => (string)v.Attribute("kind") == "critical") ? "true" : "false"),
+                    new XElement(Ns + "IsCritical", anyNewer("critical")),
                     new XElement(Ns + "Updateurl", baseUrl + (string)newest.Attribute("file")) }).ToArray();
             case "GetMarketingInfo":
                 var ids = request.Element(Ns + "progid").Elements().Select(e => (int)e).ToList();
