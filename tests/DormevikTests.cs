@@ -35,7 +35,7 @@ public class DormevikTests
     }
 
     [Fact]
-    public void ConfigReaderRejectsMissingFileWrongExtensionAndWrongLayout()
+    public void ConfigReaderRejectsMissingFileWrongExtensionAndWrongLayoutButTakesAKindWithoutFiles()
     {
         string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
         Directory.CreateDirectory(dir);
@@ -48,6 +48,11 @@ public class DormevikTests
         Assert.Throws<FileLoadException>(() => new Reader(Path.Combine(dir, "a.txt")));
         Assert.Equal("Niepoprawny format pliku xml",
             Assert.Throws<Exception>(() => new Reader(Path.Combine(dir, "a.xml"))).Message);
+
+        // A kind with no file entries loads with an empty list.
+        File.WriteAllText(Path.Combine(dir, "b.xml"), "<DORMEVIK><RodzajeNakladu><name>A</name>"
+            + "<nameShow>a</nameShow><dll>A.dll</dll></RodzajeNakladu></DORMEVIK>");
+        Assert.Empty(new Reader(Path.Combine(dir, "b.xml")).RodzajeNakladow.Single().Files);
     }
 
     [Fact]

@@ -95,10 +95,10 @@ namespace DORMEVIK.ConfigReader
                     row[Const.RN_BIBLIOTEKA] as string); // nazwa biblioteki dla tego etapu
 
                     // Each kind's file list comes from a separate table named after the kind's
-                    // technical name, so a kind without a matching table leaves pliki null and
-                    // fails here.
+                    // technical name; a kind without a matching table has no files.
                     DataTable pliki = xml.Tables[rn.Name];
 
+                    if (pliki != null)
                     foreach (DataRow fileRow in pliki.Rows)
                     {
                         rn.Files.Add(fileRow[Const.RN_PLIK] as string);
