@@ -189,10 +189,10 @@ namespace AutoUpdateClient
 
         private void DeInit()
         {
-            _ws.Dispose();
+            _ws?.Dispose();
             _ws = null;
 
-            _wc.Dispose();
+            _wc?.Dispose();
             _wc = null;
         }
 
