@@ -53,6 +53,8 @@ public class DormevikDialogTests
             () => DoubleClick(GridOf(Application.OpenForms.OfType<frmDORMEVIK>().Single()), 2, 2));
 
         Assert.True(ok);
+        var handlers = (Delegate)typeof(DORMEVIKGeneral).GetField("exportFile", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        Assert.DoesNotContain(handlers?.GetInvocationList() ?? new Delegate[0], d => d.Target is DORMEVIKExported);
         Assert.Equal("Pręty stalowe gładkie (Masa i powierzchnia do malowania prętów okrągłych)", name);
         Assert.Equal("Średnica [mm] = 10", detail);
         Assert.Equal("Masa [kg]", valueName);

@@ -95,15 +95,39 @@ public class DormevikTests
         Assert.Equal(exported, string.Join("|", th.Naklad.Kolumny.Where(c => c.Export).Select(c => c.Name)));
     }
 
-    [Fact]
-    public void WritingTheTableFileRaisesTableDataChanged()
+    // Writes text encrypted as the shipped tables are, under the given file name in a new folder.
+    static string EncryptedTable(string name, string text)
     {
         string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
         Directory.CreateDirectory(dir);
-        string plain = Path.Combine(dir, "plain.txt"), table = Path.Combine(dir, "Tabela.csv");
-        File.WriteAllText(plain, "Tabela\r\nOpis\r\nA;Jednostka miary;B [m]\r\nx;m;1\r\n", Encoding.GetEncoding(1250));
+        string plain = Path.Combine(dir, "plain.txt"), table = Path.Combine(dir, name);
+        File.WriteAllText(plain, text, Encoding.GetEncoding(1250));
         Crypto.Encrypt(plain, 1250);
         File.Copy(plain + ".enc", table);
+        return table;
+    }
+
+    [Fact]
+    public void TableFilesAreKnownByTheirExtensionKeepEmptyCellsAndLeaveNoDecryptedCopy()
+    {
+        var th = new TableHandler(EncryptedTable("Tabela.v2.csv", "Tabela\r\nOpis\r\nA;Jednostka miary;B [m]\r\nx;;1\r\n"));
+        th.ReadTable();
+        Assert.Equal(new[] { "x", "", "1" }, th.Naklad.Wiersze.Single());
+
+        Assert.Equal("Nierozpoznany format pliku danych", Assert.Throws<DORMEVIKGeneral.DORMEVIKException>(
+            () => new TableHandler(EncryptedTable("Tabela", "Tabela\r\n"))).Message);
+
+        // Mono has no OLE DB provider, so the spreadsheet fails after it is decrypted to a temp file.
+        int temps = Directory.GetFiles(Path.GetTempPath(), "*.tmp").Length;
+        Assert.Throws<DORMEVIKGeneral.DORMEVIKException>(() => new TableHandler(EncryptedTable("Tabela.xls", "Tabela")));
+        Assert.Equal(temps, Directory.GetFiles(Path.GetTempPath(), "*.tmp").Length);
+    }
+
+    [Fact]
+    public void WritingTheTableFileRaisesTableDataChanged()
+    {
+        string table = EncryptedTable("Tabela.csv", "Tabela\r\nOpis\r\nA;Jednostka miary;B [m]\r\nx;m;1\r\n");
+        string plain = Path.Combine(Path.GetDirectoryName(table), "plain.txt");
         var th = new TableHandler(table);
         var changed = new ManualResetEvent(false);
         th.TableDataChanged += (s, e) => changed.Set();

@@ -98,6 +98,8 @@ namespace DORMEVIK
 
 
             DialogResult result = frmpjob.ShowDialog();
+            DORMEVIKGeneral.ExportReady -= new EventHandler<DORMEVIKGeneral.ExportData>(DORMEVIKGeneral_ExportReady);
+            frmpjob.Dispose();
             if (result == DialogResult.OK)
             {
                 wsp = dlgData;

@@ -36,7 +36,7 @@ namespace DORMEVIK
             FileInfo fi;
             fi = new FileInfo(file);
             tableFile = file;
-            string ext = fi.Name.Substring(fi.Name.IndexOf("."), 4);
+            string ext = fi.Extension;
             watcher = new FileSystemWatcher(fi.DirectoryName, fi.Name);
 
             watcher.NotifyFilter = NotifyFilters.LastWrite | NotifyFilters.FileName | NotifyFilters.DirectoryName;
@@ -126,6 +126,7 @@ namespace DORMEVIK
 
                 xlsDS = new DataSet();
                 dbda.Fill(xlsDS);
+                dbda.Dispose(); cmd.Dispose(); conn.Dispose();
             }
             catch (IOException) 
             {
@@ -138,6 +139,12 @@ namespace DORMEVIK
             catch (Exception)
             {
                 throw new DORMEVIKGeneral.DORMEVIKException("Błąd odszyfrowania\n" + tableFile);
+            }
+            finally
+            {
+                // The decrypted copy is needed only while the data set is filled; a copy the
+                // provider still holds open is left.
+                try { File.Delete(tempXLSFile); } catch (IOException) { }
             }
         }
 
@@ -175,7 +182,8 @@ namespace DORMEVIK
                                     loadedTable.dodajKolumny(pkt);
                                     columnCount = pkt.Length;
                                     break;
-                                default:    // dane
+                                default:    // dane, z pustymi komórkami na ich miejscu
+                                    pkt = line.Split(new String[] { SEP }, StringSplitOptions.None);
                                     if (pkt.Length == columnCount ||    // normalna tabela
                                         pkt.Length == columnCount - 1)  // BUG powstający przez zapis w plikach po lewej, dodaje kolumnę
                                         loadedTable.dodajWiersz(pkt);
@@ -210,7 +218,7 @@ namespace DORMEVIK
                             loadedTable.Nazwa = row[0] as string;
                             break;
                         case 1:     // nagłowek
-                            if (row[0] != null) loadedTable.Naglowek = row[0] as string;
+                            if (row[0] != DBNull.Value) loadedTable.Naglowek = row[0] as string;
                             else loadedTable.Naglowek = "";
                             break;
                         case 2:     // lista wyboru
@@ -255,13 +263,13 @@ namespace DORMEVIK
                 int codePage = Thread.CurrentThread.CurrentCulture.TextInfo.ANSICodePage;
                 using (StreamReader sr = new StreamReader(Crypto.Decrypt(tableFile, Crypto.Mode.Text, codePage), Encoding.GetEncoding(codePage)))
                 {
-                    String line = sr.ReadLine();
+                    String line = sr.ReadLine() ?? string.Empty;
                     string[] pkt = line.Split(new String[] { SEP }, StringSplitOptions.RemoveEmptyEntries);
                     
-                    if(pkt[0] != null)  loadedTable.Nazwa = pkt[0];
+                    if(pkt.Length > 0 && pkt[0] != null)  loadedTable.Nazwa = pkt[0];
                     else loadedTable.Nazwa = "Nieznana nazwa";
                     
-                    line = sr.ReadLine();
+                    line = sr.ReadLine() ?? string.Empty;
                     pkt = line.Split(new String[] { SEP }, StringSplitOptions.RemoveEmptyEntries);
 
                     if (pkt.Length > 0 && pkt[0] != null)   loadedTable.Naglowek = pkt[0];

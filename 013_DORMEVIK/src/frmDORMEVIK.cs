@@ -69,6 +69,7 @@ namespace DORMEVIK
 					iMaxColumnWidth = (int)sf.Width;
 				}
 			}
+			grphcs.Dispose();
 			// The form only ever widens here so the widened combo stays visible.
 			if (cb.Left + iMaxColumnWidth > this.Width)
 			{
