@@ -218,19 +218,90 @@ public class DalviLorEstimateTests
     }
 
     [Fact]
-    public void ResourceFeatureOverwriteSeesOnlyItsOwnFeatures()
+    public void ResourceSeesOnlyItsOwnChildrenAndReplacesItsPrice()
     {
         Estimate estimate;
         var doc = NewRoot(out estimate).XmlDocument;
         var r1 = new Resource(doc);
         var r1a = new Resource(doc);
+        var r1b = new Resource(doc);
         r1.PutFeature("Waga", "10", false);
         r1.PutResource(r1a);
+        r1.PutResource(r1b);
         r1a.PutFeature("Kolor", "czerwony", false);
+        r1a.PutResource(new Resource(doc));
+        r1b.PutName("R1b");
 
         Assert.True(r1.PutFeature("Kolor", "niebieski", true), r1.LastError);
         Assert.Equal("niebieski", r1.GetFeature("Kolor").GetValue());
         Assert.Equal("czerwony", r1a.GetFeature("Kolor").GetValue());
+        Assert.Equal(2, r1.FeatureCount());
+        Assert.Equal("R1b", r1.GetResource(1).GetName());
+
+        r1.PutPrice(10, "PLN");
+        r1.PutPrice(12, "EUR");
+        Assert.Equal("EUR 12", r1.GetPriceCurrency() + " " + r1.GetPrice());
+    }
+
+    [Fact]
+    public void ElementsGotFromTheTreeWriteIntoIt()
+    {
+        Estimate estimate;
+        var doc = NewRoot(out estimate).XmlDocument;
+        var resource = new Resource(doc);
+        var inner = new Resource(doc);
+        resource.PutResource(inner);
+        resource.PutFeature("Waga", "10", false);
+        resource.PutOverheads(new Overheads(doc));
+
+        Assert.True(resource.GetResource(0).PutName("Wewnętrzny"), resource.LastError);
+        Assert.True(resource.GetFeature(0).PutNameAndValue("Waga", "11"));
+        Assert.True(resource.GetOverheads().PutValue(5));
+        Assert.Equal("Wewnętrzny|11|5", string.Join("|", inner.GetName(), resource.GetFeature("Waga").GetValue(), resource.GetOverheads().GetValue()));
+
+        var node = doc.DocumentElement.AppendChild(new Factors(doc).FactorsXmlElement);
+        var factors = new Factors();
+        factors.Create(node);
+        Assert.True(factors.PutLabour(1.5), factors.LastError);
+        Assert.Equal("Labour", ChildNames(node));
+    }
+
+    [Fact]
+    public void PutsAndInsertsKeepTheChildOrder()
+    {
+        Estimate estimate;
+        var doc = NewRoot(out estimate).XmlDocument;
+        var column = NewColumn(doc, "K");
+        column.PutMultiplicity(2);
+        column.PutExtant(new Extant(doc));
+        Assert.Equal("Name,Multiplicity,ExtantLME", ChildNames(column.ColumnXmlElement));
+
+        var section = NewSection(doc, "A");
+        estimate.PutSection(section);
+        section.PutSummary(new Summary(doc));
+        estimate.PutSummary(new Summary(doc));
+        Assert.True(section.InsertElement(NewSection(doc, "A.1"), 5), section.LastError);
+        Assert.True(section.InsertElement(NewColumn(doc, "K1"), 5), section.LastError);
+        Assert.True(estimate.InsertElement(NewSection(doc, "B"), 5), estimate.LastError);
+        Assert.Equal("Description,Section,ovColumn:CYSATOROverheadsColumn,Summary", ChildNames(section.SectionXmlElement));
+        Assert.Equal("Title,Section,Section,Summary", ChildNames(estimate.EstimateXmlElement));
+    }
+
+    [Fact]
+    public void RootInfoGoesIntoADocumentWithoutDeclaration()
+    {
+        string file = TempFile();
+        File.WriteAllText(file, "<estimate:CYSATOREstimate xmlns:estimate=\"urn:CYSATOR3estimateBASE\" Version=\"3\"><Vendor>Firma</Vendor>"
+            + "<estimate:CYSATOREstimate Version=\"2\"><Vendor>Blok</Vendor></estimate:CYSATOREstimate></estimate:CYSATOREstimate>");
+        var root = new CYSATOREstimate();
+        Assert.True(root.Load(file));
+
+        Assert.True(root.PutHeader("Kosztorys"), root.LastError);
+        Assert.True(root.PutDescriptionInfo("Opis"), root.LastError);
+        Assert.Equal("Vendor,Header,Description,estimate:CYSATOREstimate", ChildNames(root.XmlDocument.DocumentElement));
+        var block = new CYSATOREstimate();
+        block.Create(root.XmlDocument.DocumentElement.LastChild);
+        Assert.Equal("2 Blok", block.GetVersion() + " " + block.GetVendor());
     }
 
     [Fact]

@@ -82,7 +82,8 @@ public class DalviLorPriceListTests
         var first = new Supplier(loaded.XmlDocument);
         first.PutName("Tartak");
         Assert.True(suppliers.ModifySupplier(0, first), suppliers.LastError);
-        Assert.Equal("Tartak,Hurtownia,Skład", string.Join(",", Enumerable.Range(0, 3).Select(i => suppliers.GetSupplier(i).GetName())));
+        Assert.Equal("Tartak,Skład", string.Join(",", Enumerable.Range(0, suppliers.SupplierCount()).Select(i => suppliers.GetSupplier(i).GetName())));
+        Assert.Same(first.SupplierXmlElement, suppliers.GetNode("Supplier"));
         Assert.Equal("resource:CYSATORResource,supplier:CYSATORSupplier", ChildNames(loaded.XmlDocument.DocumentElement));
         var resources = loaded.GetCYSATORResource();
         Assert.Equal(1, resources.ResourceCount());
@@ -156,10 +157,10 @@ public class DalviLorPriceListTests
         var added = new Column(doc);
         added.PutName("K2");
         Assert.True(group.PutColumn(added), group.LastError);
-        var before = new Column(doc);
-        before.PutName("K1a");
-        Assert.True(group.ModifyColumn(0, before), group.LastError);
-        Assert.Equal("K1a,K1 zmieniona,K2", string.Join(",", Enumerable.Range(0, 3).Select(i => sections[1].GetColumn(i).GetName())));
+        var replacement = new Column(doc);
+        replacement.PutName("K1a");
+        Assert.True(group.ModifyColumn(0, replacement), group.LastError);
+        Assert.Equal("K1a,K2", string.Join(",", Enumerable.Range(0, sections[1].GetColumnCount()).Select(i => sections[1].GetColumn(i).GetName())));
 
         var wrapped = new CYSATOREstimate();
         wrapped.Create(doc.DocumentElement);
@@ -272,7 +273,7 @@ public class DalviLorPriceListTests
     }
 
     [Fact]
-    public void ModifyInsertsIntoItsOwnElement()
+    public void ModifyReplacesTheIndexedChildOfItsOwnElement()
     {
         XmlDocument doc;
         var catalogue = NewCatalogue(out doc);
@@ -284,7 +285,18 @@ public class DalviLorPriceListTests
             if (name == "X") Assert.True(catalogue.ModifyChapter(1, chapter), catalogue.LastError);
             else catalogue.PutChapter(chapter);
         }
-        Assert.Equal("A,X,B", string.Join(",", Enumerable.Range(0, 3).Select(i => catalogue.GetChapter(i).GetName())));
+        Assert.Equal("A,X", string.Join(",", Enumerable.Range(0, catalogue.ChapterCount()).Select(i => catalogue.GetChapter(i).GetName())));
+        var catalogues = new CYSATOROverheadsCatalogue();
+        catalogues.Create();
+        foreach (var name in new[] { "A", "B" })
+        {
+            var other = new Catalogue(catalogues.XmlDocument);
+            other.Create();
+            other.PutName(name);
+            if (name == "B") Assert.True(catalogues.ModifyCatalogue(0, other), catalogues.LastError);
+            else catalogues.PutCatalogue(other);
+        }
+        Assert.Equal("B", catalogues.GetCatalogue(0).GetName() + catalogues.GetCatalogue(1)?.GetName());
 
         var suppliers = NewSupplierBlock("Hurtownia", "Kraków");
         var supplier = suppliers.GetSupplier(0);
@@ -292,32 +304,68 @@ public class DalviLorPriceListTests
         address.Create();
         address.PutCity("Gdańsk");
         Assert.True(supplier.ModifyAddress(0, address), supplier.LastError);
-        Assert.Equal("Gdańsk,Kraków", supplier.GetAddress(0).GetCity() + "," + supplier.GetAddress(1).GetCity());
+        Assert.Equal("Gdańsk", supplier.GetAddress(0).GetCity() + supplier.GetAddress(1)?.GetCity());
 
         var estimates = new CYSATOREstimate();
         estimates.Create();
+        var block = new CYSATOREstimate();
+        block.Create(estimates.XmlDocument);
+        foreach (var title in new[] { "Stary", "Nowy" })
+        {
+            var estimate = new Estimate(estimates.XmlDocument);
+            estimate.Create();
+            estimate.PutTitle(title);
+            if (title == "Nowy") Assert.True(block.ModifyEstimate(0, estimate), block.LastError);
+            else block.PutEstimate(estimate);
+        }
+        Assert.Equal("Nowy", string.Join(",", Enumerable.Range(0, block.EstimateCount()).Select(i => block.GetEstimate(i).GetTitle())));
+
         var column = new Column(estimates.XmlDocument);
         column.PutName("K");
         column.PutResource(new Resource(estimates.XmlDocument));
-        var block = column.GetCYSATORResource(0);
+        var resources = column.GetCYSATORResource(0);
         var added = new Resource(estimates.XmlDocument);
         added.PutName("Nowy");
-        Assert.True(block.ModifyResource(0, added), block.LastError);
-        Assert.Equal("Nowy", block.GetResource(0).GetName());
-        Assert.Equal(2, block.ResourceCount());
+        Assert.True(resources.ModifyResource(0, added), resources.LastError);
+        Assert.Equal("Nowy", resources.GetResource(0).GetName());
+        Assert.Equal(1, resources.ResourceCount());
 
         var extant = new Extant(estimates.XmlDocument);
         extant.PutName("E1");
         column.PutExtant(extant);
-        var before = new Extant(estimates.XmlDocument);
-        before.PutName("E0");
-        Assert.True(column.ModifyExtant(0, before), column.LastError);
+        var replacement = new Extant(estimates.XmlDocument);
+        replacement.PutName("E0");
+        Assert.True(column.ModifyExtant(0, replacement), column.LastError);
         Assert.Equal("E0", column.GetExtant(0).GetName());
 
         var second = new CYSATORResource();
         second.Create(estimates.XmlDocument, estimates.XmlDocument.DocumentElement);
         Assert.True(column.ModifyCYSATORResource(0, second), column.LastError);
-        Assert.Equal("Name,ExtantLME,ExtantLME,resource:CYSATORResource,resource:CYSATORResource", ChildNames(column.ColumnXmlElement));
+        Assert.Equal("Name,ExtantLME,resource:CYSATORResource", ChildNames(column.ColumnXmlElement));
         Assert.Same(second.CYSATORResourceXmlElement, column.ColumnXmlElement.SelectSingleNode("*[name()='resource:CYSATORResource']"));
+    }
+
+    [Fact]
+    public void LoadsLeaveTheFileFree()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        Directory.CreateDirectory(dir);
+        string xsd = Path.Combine(dir, "t.xsd"), xml = Path.Combine(dir, "t.xml");
+        File.WriteAllText(xsd, "<xs:schema xmlns:xs=\"http://www.w3.org/2001/XMLSchema\" targetNamespace=\"urn:t\" elementFormDefault=\"qualified\">"
+            + "<xs:element name=\"r\"><xs:complexType><xs:sequence><xs:element name=\"a\" type=\"xs:int\"/></xs:sequence></xs:complexType></xs:element></xs:schema>");
+        var loads = new Func<string, string, bool>[] { new CYSATOREstimate().Load, new CYSATOROverheadsCatalogue().Load,
+            new CYSATOROverheadsColumn().Load, new CYSATORPriceList().Load, new CYSATORResource().Load, new CYSATORSupplier().Load };
+        // A loaded file and one that is not well-formed.
+        foreach (var (content, valid) in new[] { ("<r xmlns=\"urn:t\"><a>1</a></r>", true), ("<r xmlns=\"urn:t\"", false) })
+            foreach (var load in loads)
+            {
+                File.WriteAllText(xml, content);
+                Assert.Equal(valid, load(xml, xsd));
+                using (new FileStream(xml, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
+            }
+
+        File.WriteAllText(xml, "niezaszyfrowany");
+        Assert.False(new CYSATOREstimate().LoadEncrypted(xml));
+        using (new FileStream(xml, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
     }
 }

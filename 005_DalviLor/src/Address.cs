@@ -122,6 +122,7 @@ namespace DalviLor
                 if (addressNode == null)
                     return false;
 
+                m_xmlDoc = addressNode.OwnerDocument;
                 m_xmlObj = addressNode;
                 return true;
             }

@@ -111,10 +111,11 @@ namespace DalviLor
 
         public bool Load(string strFileNameXML, string strFileNameXSD)
         {
+            XmlValidatingReader vreader = null;
             try
             {
                 // With the resolver set to null, external resources in the file are not fetched.
-                XmlValidatingReader vreader = new XmlValidatingReader(new XmlTextReader(strFileNameXML));
+                vreader = new XmlValidatingReader(new XmlTextReader(strFileNameXML));
                 vreader.ValidationType = ValidationType.Schema;
                 vreader.Namespaces = true;
                 vreader.XmlResolver = null;
@@ -132,18 +133,24 @@ namespace DalviLor
                 m_strLastError = ex.Message;
                 return false;
             }
+            finally
+            {
+                if (vreader != null) vreader.Close();
+            }
         }
 
 		/// <summary>
-		/// Inserts the given estimate before the one at nIdx and leaves the existing one in place.
-		/// If nIdx is past the end, Item returns null and InsertBefore appends at the end.
+		/// Replaces the estimate at nIdx of the wrapped element, or of the root when there is none.
+		/// If nIdx is past the end, the given estimate is appended at the end.
 		/// </summary>
 		public bool ModifyEstimate(int nIdx, Estimate estimate)
 		{
 			try
 			{
-				XmlNode inxmlEstimate = m_xmlDoc.DocumentElement.GetElementsByTagName(TAG_ESTIMATE).Item(nIdx);
-				m_xmlDoc.DocumentElement.InsertBefore(estimate.EstimateXmlElement, inxmlEstimate);
+				XmlNode parent        = m_xmlObj ?? m_xmlDoc.DocumentElement;
+				XmlNode inxmlEstimate = parent.SelectNodes(TAG_ESTIMATE).Item(nIdx);
+				if (inxmlEstimate != null) parent.ReplaceChild(estimate.EstimateXmlElement, inxmlEstimate);
+				else parent.AppendChild(estimate.EstimateXmlElement);
 											
 				return true;
 			}
@@ -220,7 +227,7 @@ namespace DalviLor
 		{
 			try
 			{
-                if (this.m_xmlDoc != null)
+                if (this.m_xmlObj == null)
                     return base.GetVersion();
                 else
                     return Convert.ToDouble(this.m_xmlObj.Attributes.GetNamedItem(ATT_VERSION).InnerText.Replace(".", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator));
@@ -237,9 +244,8 @@ namespace DalviLor
 		{
 			try
 			{
-                // Without a document, the value is read from the wrapped element instead of the
-                // base document.
-                if (this.m_xmlDoc != null)
+                // With a wrapped element, the value is read from it instead of the base document.
+                if (this.m_xmlObj == null)
 				    return base.GetNamespaceInfo();
                 else
                     return this.m_xmlObj.Attributes.GetNamedItem(ATT_NAMESPACE).InnerText;
@@ -255,7 +261,7 @@ namespace DalviLor
 		{
 			try
 			{
-                if (this.m_xmlDoc != null)
+                if (this.m_xmlObj == null)
 				    return base.GetVendor();
                 else
                     return ((XmlElement)this.m_xmlObj).GetElementsByTagName(TAG_VENDOR).Item(0).InnerText;
@@ -271,7 +277,7 @@ namespace DalviLor
 		{
 			try
 			{
-                if (this.m_xmlDoc != null)
+                if (this.m_xmlObj == null)
 				    return base.GetHeader();
                 else
                     return ((XmlElement)this.m_xmlObj).GetElementsByTagName(TAG_HEADER).Item(0).InnerText;
@@ -288,7 +294,7 @@ namespace DalviLor
 		{
 			try
 			{
-                if (this.m_xmlDoc != null)
+                if (this.m_xmlObj == null)
 				    return base.GetDescriptionInfo();
                 else
                     return ((XmlElement)this.m_xmlObj).GetElementsByTagName(TAG_DESCRIPTION).Item(0).InnerText;

@@ -41,10 +41,11 @@ namespace DalviLor
 
         public bool Load(string strFileNameXML, string strFileNameXSD)
         {
+            XmlValidatingReader vreader = null;
             try
             {
                 // With the resolver set to null, external resources in the file are not fetched.
-                XmlValidatingReader vreader = new XmlValidatingReader(new XmlTextReader(strFileNameXML));
+                vreader = new XmlValidatingReader(new XmlTextReader(strFileNameXML));
                 vreader.ValidationType = ValidationType.Schema;
                 vreader.Namespaces = true;
                 vreader.XmlResolver = null;
@@ -62,18 +63,23 @@ namespace DalviLor
                 m_strLastError = ex.Message;
                 return false;
             }
+            finally
+            {
+                if (vreader != null) vreader.Close();
+            }
         }
         
 		/// <summary>
-		/// Inserts before the Catalogue at nIdx without removing it. If nIdx is out of range, the
-		/// new catalogue is appended at the end.
+		/// Replaces the Catalogue at nIdx. If nIdx is out of range, the new catalogue is appended
+		/// at the end.
 		/// </summary>
 		public bool ModifyCatalogue(int nIdx, Catalogue catalogue)
 		{
 			try
 			{
 				XmlNode inxmlCatalogue = m_xmlDoc.DocumentElement.GetElementsByTagName(TAG_CATALOGUE).Item(nIdx);
-				m_xmlDoc.DocumentElement.InsertBefore(catalogue.CatalogueXmlElement, inxmlCatalogue);
+				if (inxmlCatalogue != null) m_xmlDoc.DocumentElement.ReplaceChild(catalogue.CatalogueXmlElement, inxmlCatalogue);
+				else m_xmlDoc.DocumentElement.AppendChild(catalogue.CatalogueXmlElement);
 											
 				return true;
 			}

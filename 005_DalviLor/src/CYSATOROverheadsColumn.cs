@@ -144,9 +144,10 @@ namespace DalviLor
 
         public bool Load(string strFileNameXML, string strFileNameXSD)
         {
+            XmlValidatingReader vreader = null;
             try
             {
-                XmlValidatingReader vreader = new XmlValidatingReader(new XmlTextReader(strFileNameXML));
+                vreader = new XmlValidatingReader(new XmlTextReader(strFileNameXML));
                 vreader.ValidationType = ValidationType.Schema;
                 vreader.Namespaces = true;
                 vreader.XmlResolver = null;
@@ -166,11 +167,15 @@ namespace DalviLor
                 m_strLastError = ex.Message;
                 return false;
             }
+            finally
+            {
+                if (vreader != null) vreader.Close();
+            }
         }
 
 		/// <summary>
-		/// Inserts before the Column at nIdx of the wrapped element, or of the root when there is
-		/// none, without removing it. An out-of-range nIdx appends at the end.
+		/// Replaces the Column at nIdx of the wrapped element, or of the root when there is none.
+		/// An out-of-range nIdx appends at the end.
 		/// </summary>
 		public bool ModifyColumn(int nIdx, Column column)
 		{
@@ -178,7 +183,8 @@ namespace DalviLor
 			{
 				XmlNode parent      = m_xmlObj ?? m_xmlDoc.DocumentElement;
 				XmlNode inxmlColumn = parent.SelectNodes(TAG_COLUMN).Item(nIdx);
-				parent.InsertBefore(column.ColumnXmlElement, inxmlColumn);
+				if (inxmlColumn != null) parent.ReplaceChild(column.ColumnXmlElement, inxmlColumn);
+				else parent.AppendChild(column.ColumnXmlElement);
 											
 				return true;
 			}

@@ -57,11 +57,12 @@ namespace DalviLor
 		/// <returns>true upon success, false otherwise.</returns>
 		public bool Load(string strFileNameXML, string strFileNameXSD)
 		{
+			XmlValidatingReader m_validator = null;
 			try
 			{ 
 				// The validating pass reads the whole file only to raise on schema errors; the
 				// document is then loaded a second time by the single-argument Load.
-				XmlValidatingReader m_validator = new XmlValidatingReader(new XmlTextReader(strFileNameXML));
+				m_validator = new XmlValidatingReader(new XmlTextReader(strFileNameXML));
 				m_validator.ValidationType 	    = ValidationType.Schema;
 				// With no resolver, external entities and referenced schemas are not fetched, so
 				// the schema passed in is the only one used.
@@ -83,6 +84,10 @@ namespace DalviLor
 			{
                 m_strLastError = e.Message;
                 return false;
+			}
+			finally
+			{
+				if (m_validator != null) m_validator.Close();
 			}
 		}
 		/// <summary>

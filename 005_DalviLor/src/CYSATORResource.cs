@@ -133,9 +133,10 @@ namespace DalviLor
 		/// <returns>true upon success, false otherwise.</returns>
 		public bool Load(string strFileNameXML, string strFileNameXSD)
 		{
+			XmlValidatingReader m_validator = null;
 			try
 			{ 
-				XmlValidatingReader m_validator = new XmlValidatingReader(new XmlTextReader(strFileNameXML));
+				m_validator = new XmlValidatingReader(new XmlTextReader(strFileNameXML));
 				m_validator.ValidationType 	    = ValidationType.Schema;
 				m_validator.XmlResolver 		= null;
 				
@@ -154,6 +155,10 @@ namespace DalviLor
                 m_strLastError = e.Message;
                 return false;
 			}
+			finally
+			{
+				if (m_validator != null) m_validator.Close();
+			}
 		}
 		/// <summary>
 		/// Modify a resource in the Resource collection.
@@ -166,13 +171,13 @@ namespace DalviLor
 			try
 			{
 				// nIdx counts the Resource children of the wrapped element, or of the root when
-				// there is none. An index past the end gives null, and InsertBefore then appends.
+				// there is none. An index past the end gives null, and the new node is appended.
 				XmlNode parent    = m_xmlObj ?? m_xmlDoc.DocumentElement;
 				XmlNode nodeAfter = parent.SelectNodes(TAG_RESOURCE).Item(nIdx);
 				XmlNode newNode   = resource.ResourceXmlElement;
-				// The new node is inserted before the indexed one, which stays in place, so the
-				// collection grows by one instead of being replaced.
-				parent.InsertBefore(newNode,nodeAfter);
+				// The new node takes the place of the indexed one.
+				if (nodeAfter != null) parent.ReplaceChild(newNode, nodeAfter);
+				else parent.AppendChild(newNode);
 				return true;
 			}
 			catch (Exception e)

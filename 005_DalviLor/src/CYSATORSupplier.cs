@@ -78,9 +78,10 @@ namespace DalviLor
 		/// <returns>true upon success, false otherwise.</returns>
 		public bool Load(string strFileNameXML, string strFileNameXSD)
 		{
+			XmlValidatingReader m_validator = null;
 			try
 			{ 
-				XmlValidatingReader m_validator = new XmlValidatingReader(new XmlTextReader(strFileNameXML));
+				m_validator = new XmlValidatingReader(new XmlTextReader(strFileNameXML));
 				m_validator.ValidationType 	    = ValidationType.Schema;
 				m_validator.XmlResolver 		= null;
 				
@@ -101,6 +102,10 @@ namespace DalviLor
                 m_strLastError = e.Message;
                 return false;
 			}
+			finally
+			{
+				if (m_validator != null) m_validator.Close();
+			}
 		}
 		/// <summary>
 		/// Modify a supplier in the Supplier collection.
@@ -118,9 +123,9 @@ namespace DalviLor
 				XmlNode parent    = m_xmlObj ?? m_xmlDoc.DocumentElement;
 				XmlNode nodeAfter = parent.SelectNodes(TAG_SUPPLIER).Item(nIdx);
 				XmlNode newNode   = supplier.SupplierXmlElement;
-				// The supplier goes before the indexed one and nothing is removed, so the count
-				// rises by one.
-				parent.InsertBefore(newNode,nodeAfter);
+				// The supplier takes the place of the indexed one.
+				if (nodeAfter != null) parent.ReplaceChild(newNode, nodeAfter);
+				else parent.AppendChild(newNode);
 				return true;
 			}
 			catch (Exception e)
@@ -190,9 +195,9 @@ namespace DalviLor
         public XmlNode GetNode(string strXPath)
         {
             NodeFindData findData = new NodeFindData();
-            // The XPath always runs from the document and never from a wrapped node, with only the
-            // "supplier" prefix bound.
-            findData.node = m_xmlDoc;
+            // The XPath runs from the wrapped node when there is one, otherwise from the document,
+            // with only the "supplier" prefix bound.
+            findData.node = m_xmlObj ?? m_xmlDoc;
             findData.strPrefixes = new string[] {NS_PREFIX};
             findData.strNamespaces = new string[] { NS_SUPPLIERBASE };
             return GetNodeByXPath(findData, strXPath);

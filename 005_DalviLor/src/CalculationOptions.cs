@@ -74,6 +74,7 @@ namespace DalviLor
             {
                 if (calculationOptionsNode == null)
                     return false;
+                m_xmlDoc = calculationOptionsNode.OwnerDocument;
                 m_xmlObj = calculationOptionsNode;
                 return true;
             }

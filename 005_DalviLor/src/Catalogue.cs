@@ -83,6 +83,7 @@ namespace DalviLor
             try
             {
                 if (catalogueNode == null) return false;
+                m_xmlDoc = catalogueNode.OwnerDocument;
                 m_xmlObj = catalogueNode;
                 return true;
 
@@ -230,16 +231,16 @@ namespace DalviLor
         }
 
         /// <summary>
-        /// The chapter is inserted before this catalogue's nIdx-th Chapter; the existing chapters
-        /// stay. If nIdx is out of range the reference node is null and InsertBefore appends at
-        /// the end of this catalogue.
+        /// The chapter replaces this catalogue's nIdx-th Chapter. If nIdx is out of range the
+        /// reference node is null and the chapter is appended at the end of this catalogue.
         /// </summary>
         public bool ModifyChapter(int nIdx, Chapter chapter)
         {
             try
             {
                 XmlNode pRefChild = m_xmlObj.SelectNodes(TAG_CHAPTER).Item(nIdx);
-                m_xmlObj.InsertBefore(chapter.ChapterXmlElement, pRefChild);
+                if (pRefChild != null) m_xmlObj.ReplaceChild(chapter.ChapterXmlElement, pRefChild);
+                else m_xmlObj.AppendChild(chapter.ChapterXmlElement);
 
                 return true;
             }

@@ -80,6 +80,7 @@ namespace DalviLor
             try
             {
                 if (chapterNode == null) return false;
+                m_xmlDoc = chapterNode.OwnerDocument;
                 m_xmlObj = chapterNode;
                 return true;
             }

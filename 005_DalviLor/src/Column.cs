@@ -181,6 +181,7 @@ namespace DalviLor
             try
             {
                 if(columnNode==null) return(false);
+                m_xmlDoc = columnNode.OwnerDocument;
                 m_xmlObj = columnNode;
                 return(true);
             }
@@ -441,7 +442,8 @@ namespace DalviLor
             try
             {
                 XmlNode nodBefore = m_xmlObj.SelectNodes(TAG_EXTANT).Item(nIdx);
-                m_xmlObj.InsertBefore(extant.ExtantXmlElement,nodBefore);
+                if(nodBefore!=null) m_xmlObj.ReplaceChild(extant.ExtantXmlElement,nodBefore);
+                else m_xmlObj.AppendChild(extant.ExtantXmlElement);
                 return(true);
             }
             catch(Exception xcp)
@@ -474,6 +476,7 @@ namespace DalviLor
                             case TAG_UNIT:
                             case TAG_DESCRIPTION:
                             case TAG_BASE:
+                            case TAG_MULTIPLICITY:
                             case TAG_EXTANT:
                                 nodPrevious = m_xmlObj.ChildNodes.Item(i);
                                 break;
@@ -513,6 +516,7 @@ namespace DalviLor
                             case TAG_UNIT:
                             case TAG_DESCRIPTION:
                             case TAG_BASE:
+                            case TAG_MULTIPLICITY:
                             case TAG_EXTANT:
                                 nodPrevious = m_xmlObj.ChildNodes.Item(i);
                                 break;
@@ -560,6 +564,7 @@ namespace DalviLor
                             case TAG_UNIT:
                             case TAG_DESCRIPTION:
                             case TAG_BASE:
+                            case TAG_MULTIPLICITY:
                             case TAG_EXTANT:
                             case TAG_FACTORS:
                                 nodPrevious = m_xmlObj.ChildNodes.Item(i);
@@ -599,6 +604,7 @@ namespace DalviLor
                             case TAG_UNIT:
                             case TAG_DESCRIPTION:
                             case TAG_BASE:
+                            case TAG_MULTIPLICITY:
                             case TAG_EXTANT:
                             case TAG_FACTORS:
                             case TAG_PRICE:
@@ -643,6 +649,7 @@ namespace DalviLor
                             case TAG_UNIT:
                             case TAG_DESCRIPTION:
                             case TAG_BASE:
+                            case TAG_MULTIPLICITY:
                             case TAG_EXTANT:
                             case TAG_FACTORS:
                             case TAG_PRICE:
@@ -685,6 +692,7 @@ namespace DalviLor
                             case TAG_UNIT:
                             case TAG_DESCRIPTION:
                             case TAG_BASE:
+                            case TAG_MULTIPLICITY:
                             case TAG_EXTANT:
                             case TAG_FACTORS:
                             case TAG_PRICE:
@@ -733,6 +741,7 @@ namespace DalviLor
                             case TAG_UNIT:
                             case TAG_DESCRIPTION:
                             case TAG_BASE:
+                            case TAG_MULTIPLICITY:
                             case TAG_EXTANT:
                             case TAG_FACTORS:
                             case TAG_PRICE:
@@ -804,6 +813,7 @@ namespace DalviLor
                             case TAG_UNIT:
                             case TAG_DESCRIPTION:
                             case TAG_BASE:
+                            case TAG_MULTIPLICITY:
                             case TAG_EXTANT:
                             case TAG_FACTORS:
                             case TAG_PRICE:
@@ -838,7 +848,8 @@ namespace DalviLor
             try
             {
                 XmlNode nodBefore = m_xmlObj.SelectNodes("*[name()='" + NS_RES_PREFIX + ":" + TAG_ATHRESOURCE + "']").Item(nIdx);
-                m_xmlObj.InsertBefore(cysatorResource.CYSATORResourceXmlElement,nodBefore);
+                if(nodBefore!=null) m_xmlObj.ReplaceChild(cysatorResource.CYSATORResourceXmlElement,nodBefore);
+                else m_xmlObj.AppendChild(cysatorResource.CYSATORResourceXmlElement);
                 return(true);
             }
             catch(Exception xcp)
@@ -1419,8 +1430,8 @@ namespace DalviLor
         }
 
         /// <summary>
-        /// The position passed to SetLocator here is 1-based, counting the matching Feature.
-        /// GetFeature(int) passes the 0-based nIdx instead.
+        /// The count of the matching Feature is 1-based, so one less is passed to SetLocator, as
+        /// GetFeature(int) passes the 0-based nIdx.
         /// </summary>
         public Feature GetFeature(string strNazwa)
         {
@@ -1438,7 +1449,7 @@ namespace DalviLor
                         if (node.Attributes.GetNamedItem(ATT_NAME).InnerText == strNazwa)
                         {
                             feat.FeatureXmlElement = (XmlElement) node;
-                            feat.SetLocator(this.Locator, nFeature, TAG_FEATURE);
+                            feat.SetLocator(this.Locator, nFeature - 1, TAG_FEATURE);
                             return feat;
                         }
                     }

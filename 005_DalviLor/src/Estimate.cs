@@ -97,6 +97,7 @@ namespace DalviLor
 			try
 			{
 				if (estimateNode == null) { return false; }
+				m_xmlDoc = estimateNode.OwnerDocument;
 				m_xmlObj = estimateNode;
 				return true;
 			}
@@ -589,22 +590,17 @@ namespace DalviLor
 						}
 					}
 				}
-				// The index was not reached, so the element is appended at the end. A column gets
-				// a new group of its own here, even when a group already ends the list.
+				// The index was not reached, so the element goes after the last Title, Section or
+				// group. A column gets a new group of its own here, even when a group already ends
+				// the list.
 				s = xmlObj.GetType().Name;
 				switch (s)
 				{
-					case TAG_SECTION: m_xmlObj.AppendChild(((Section)xmlObj).SectionXmlElement); break;
-					case TAG_COLUMN:
-						CYSATOROverheadsColumn aoc = new CYSATOROverheadsColumn();
-						aoc.Create(m_xmlDoc, m_xmlObj);
-						aoc.PutColumnNS((Column)xmlObj);
-						m_xmlObj.AppendChild(aoc.CYSATORColumnXmlElement);
-						break;
+					case TAG_SECTION: return PutSection((Section)xmlObj);
+					case TAG_COLUMN: return PutColumnNS((Column)xmlObj);
 					default:
 						return false;
 				}
-				return true;
 			}
 			catch (Exception ex)
 			{
@@ -860,8 +856,8 @@ namespace DalviLor
 		{
 			try
 			{
-				// This count is 1-based, unlike the index overload, which passes a 0-based index
-				// to SetLocator. A duplicate name returns the first match.
+				// This count is 1-based, so one less is passed to SetLocator, which takes a 0-based
+				// index as the index overload does. A duplicate name returns the first match.
 				int nCount = 0;
 				Feature feat = new Feature(m_xmlDoc, m_xmlObj);
 				foreach (XmlNode xn in m_xmlObj.ChildNodes)
@@ -872,7 +868,7 @@ namespace DalviLor
 						if (xn.Attributes.GetNamedItem(ATT_NAME).InnerText == strNazwa)
 						{
 							feat.FeatureXmlElement = (XmlElement)xn;
-							feat.SetLocator(Locator, nCount, TAG_FEATURE);
+							feat.SetLocator(Locator, nCount - 1, TAG_FEATURE);
 							return feat;
 						}
 					}
@@ -919,7 +915,7 @@ namespace DalviLor
 								{
 									col.ColumnXmlElement = (XmlElement)xnCol;
 									strXPath = Locator + "/ovColumn:CYSATOROverheadsColumn["+nACount.ToString()+"]";
-									col.SetLocator(strXPath, nCount, TAG_COLUMN);
+									col.SetLocator(strXPath, nColCount - 1, TAG_COLUMN);
 									return col;
 								}
 							}

@@ -84,8 +84,8 @@ namespace DalviLor
         }
 
         /// <summary>
-        /// Wraps an existing node without copying it, so every Put edits the live document.
-        /// m_xmlDoc is left unchanged, and Put methods need it set by a constructor first.
+        /// Wraps an existing node without copying it, so every Put edits the live document, the
+        /// node's own.
         /// </summary>
         public bool Create(XmlNode extantNode)
         {
@@ -97,6 +97,7 @@ namespace DalviLor
                     return false;
                 }
 
+                this.m_xmlDoc = extantNode.OwnerDocument;
                 this.m_xmlObj = extantNode;
 		        
                 return true;

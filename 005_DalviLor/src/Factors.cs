@@ -54,7 +54,7 @@ namespace DalviLor
             }
         }
         /// <summary>
-        /// Wraps an existing node in place; m_xmlDoc is not set here, and the Put methods need it.
+        /// Wraps an existing node in place; the Put methods write into the node's own document.
         /// </summary>
         public bool Create(XmlNode factorsNode)
         {
@@ -65,6 +65,7 @@ namespace DalviLor
                     return false;
                 }
 
+                this.m_xmlDoc = factorsNode.OwnerDocument;
                 this.m_xmlObj = factorsNode;
 
                 return true;

@@ -76,6 +76,7 @@ namespace DalviLor
                     return false;
                 }
 
+                this.m_xmlDoc = featureNode.OwnerDocument;
                 this.m_xmlObj = featureNode;
 
                 return true;

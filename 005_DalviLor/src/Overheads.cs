@@ -81,6 +81,7 @@ namespace DalviLor
                     return false;
                 }
 
+                this.m_xmlDoc = overheadsNode.OwnerDocument;
                 this.m_xmlObj = overheadsNode;
 
                 return true;

@@ -107,6 +107,7 @@ namespace DalviLor
 
                 // The given node is wrapped, not copied, so later Put calls change the caller's
                 // tree directly.
+                this.m_xmlDoc = quantitySurveyNode.OwnerDocument;
                 this.m_xmlObj = quantitySurveyNode;
 
                 return true;

@@ -201,6 +201,7 @@ namespace DalviLor
                     return false;
                 }
 
+                this.m_xmlDoc = resourceNode.OwnerDocument;
                 this.m_xmlObj = resourceNode;
 
                 return true;
@@ -444,9 +445,9 @@ namespace DalviLor
 
                             case Resource.TAG_PRICE:
                                 {
-                                    // When Price already exists only its text is replaced, so the
-                                    // Currency attribute passed in this call is not applied to it.
-                                    this.m_xmlObj.ChildNodes.Item(index).InnerText = dPrice.ToString().Replace(',', '.');
+                                    // An existing Price is replaced, with the Currency passed in
+                                    // this call.
+                                    this.m_xmlObj.ReplaceChild(xmlElemPrice, this.m_xmlObj.ChildNodes.Item(index));
                                     return true;
                                 }
 
@@ -1207,7 +1208,7 @@ namespace DalviLor
         {
             try
             {
-                return (((XmlElement)this.m_xmlObj).GetElementsByTagName(Resource.TAG_FEATURE)).Count;
+                return this.m_xmlObj.SelectNodes(Resource.TAG_FEATURE).Count;
             }
             catch (Exception e)
             {
@@ -1236,11 +1237,9 @@ namespace DalviLor
                 //tworze obiekt klasy feature w celu stworzenia obiektu xml i zwrocenia go
                 Feature retFeature = new Feature();
 
-                // The index counts Feature elements at any depth, so features of nested resources
-                // are counted too. An index out of range gives a null node, Create rejects it, and
-                // null is returned.
-                tempNode = (((XmlElement)this.m_xmlObj).GetElementsByTagName 
-                    (Resource.TAG_FEATURE)).Item(nIdx);
+                // The index counts this resource's own Feature elements. An index out of range
+                // gives a null node, Create rejects it, and null is returned.
+                tempNode = this.m_xmlObj.SelectNodes(Resource.TAG_FEATURE).Item(nIdx);
                 
                 //sprawdzam na przypadek gdy nie udalo sie stworzyc obiektu
                 if ( retFeature.Create(tempNode) == false )
@@ -1271,8 +1270,8 @@ namespace DalviLor
             try
             {
                 int nIdx = 0;
-                // Direct children only, unlike GetFeature(int). The locator index is advanced
-                // before the match, so it counts from 1 here but from 0 in the index overload.
+                // Direct children only, as in GetFeature(int). The counter is advanced before the
+                // match, so it counts from 1 and one less is the locator index.
                 Feature retFeature = new Feature(m_xmlDoc, m_xmlObj);
                 foreach (XmlNode it in this.m_xmlObj.ChildNodes)
                 {
@@ -1285,7 +1284,7 @@ namespace DalviLor
                         if (it.Attributes.GetNamedItem(Resource.ATT_NAME).InnerText == strNazwa)
                         {
                             retFeature.FeatureXmlElement = (XmlElement)it;
-                            retFeature.SetLocator(Locator, nIdx, TAG_FEATURE);
+                            retFeature.SetLocator(Locator, nIdx - 1, TAG_FEATURE);
                             return retFeature;
                         }
                     }
@@ -1357,9 +1356,8 @@ namespace DalviLor
                 //tworze obiekt klasy resource w celu stworzenia obiektu xml i zwrocenia go
                 Resource retResource = new Resource();
 
-                // Descendant search: index 0 is the first Resource in document order under this
-                // one, which may be a grandchild.
-                tempNode = (((XmlElement)this.m_xmlObj).GetElementsByTagName(Resource.TAG_RESOURCE)).Item(nIdx);
+                // Index 0 is the first Resource child of this one.
+                tempNode = this.m_xmlObj.SelectNodes(Resource.TAG_RESOURCE).Item(nIdx);
 
                 //sprawdzam na przypadek gdy nie udalo sie stworzyc obiektu
                 if (retResource.Create(tempNode) == false)

@@ -122,6 +122,7 @@ namespace DalviLor
             {
                 // A null node is rejected without setting an error message.
                 if (sectionNode == null) return false;
+                m_xmlDoc = sectionNode.OwnerDocument;
                 m_xmlObj = sectionNode;
                 return true;
             }
@@ -605,21 +606,17 @@ namespace DalviLor
                     }
                 }
 
-                // The index was past every counted element, so the object goes at the end. A
-                // Column gets a new group of its own rather than joining an existing one.
+                // The index was past every counted element, so the object goes after the last
+                // Section or group, before Surcharges, Summary and Features. A Column gets a new
+                // group of its own rather than joining an existing one.
                 string strTypeName1 = xmlObj.GetType().Name;
                 switch (strTypeName1)
                 {
                     case TAG_SECTION:
                         //wstawienie nowego bloku jako ostatni element
-                        m_xmlObj.AppendChild(((Section)xmlObj).SectionXmlElement);
-                        return true;
+                        return PutSection((Section)xmlObj);
                     case TAG_COLUMN:
-                        CYSATOROverheadsColumn newColumn = new CYSATOROverheadsColumn();
-                        newColumn.Create(m_xmlDoc, m_xmlObj);
-                        newColumn.PutColumnNS((Column)xmlObj);
-                        m_xmlObj.AppendChild(newColumn.CYSATORColumnXmlElement);
-                        return true;
+                        return PutColumnNS((Column)xmlObj);
                 }
                 return false;
             }
@@ -714,10 +711,9 @@ namespace DalviLor
         {
             try
             {
-                // Returns the first Description at any depth, so a nested Section's Description
-                // can be returned when this one has none. With none at all, the exception is
-                // recorded and an empty string is returned.
-                return ((XmlElement)(m_xmlObj)).GetElementsByTagName(Section.TAG_DESCRIPTION).Item(0).InnerText;
+                // Returns this section's own Description. With none, the exception is recorded and
+                // an empty string is returned.
+                return m_xmlObj.SelectSingleNode(Section.TAG_DESCRIPTION).InnerText;
             }
             catch (Exception e)
             {
@@ -903,8 +899,8 @@ namespace DalviLor
         {
             try
             {
-                // This counter starts at 1 and is incremented before the comparison, so the index
-                // given to SetLocator is 1-based. GetFeature(int) passes a 0-based index instead.
+                // This counter is incremented before the comparison, so it is 1-based, and one less
+                // is given to SetLocator, 0-based as in GetFeature(int).
                 int tmpIdx = 0;
                 Feature feat = new Feature(m_xmlDoc, m_xmlObj);
                 foreach (XmlNode node in m_xmlObj.ChildNodes)
@@ -917,7 +913,7 @@ namespace DalviLor
                         if (node.Attributes.GetNamedItem(ATT_NAME).InnerText == strNazwa)
                         {
                             feat.FeatureXmlElement = (XmlElement)node;
-                            feat.SetLocator(Locator, tmpIdx, Section.TAG_FEATURE);
+                            feat.SetLocator(Locator, tmpIdx - 1, Section.TAG_FEATURE);
                             return feat;
                         }
                     }

@@ -65,9 +65,8 @@ namespace DalviLor
         }
 
         /// <summary>
-        /// Binds this object to an existing Summary node. A null node returns false and leaves the
-        /// current node unchanged. m_xmlDoc is not set here, so Put methods rely on it already
-        /// being set.
+        /// Binds this object to an existing Summary node and its document. A null node returns
+        /// false and leaves the current node unchanged.
         /// </summary>
         public bool Create(XmlNode summaryNode)
         {
@@ -78,6 +77,7 @@ namespace DalviLor
                 {
                     return false;
                 }
+                this.m_xmlDoc = summaryNode.OwnerDocument;
                 this.m_xmlObj = summaryNode;
                 return true;
             }
@@ -1043,13 +1043,13 @@ namespace DalviLor
                     if (xmlTmpNode.Name == Summary.TAG_FEATURE)
                     {
                         // The counter is increased before the Name check, so the first Feature
-                        // gets locator 1. The first match by Name is returned.
+                        // has 1 and gets locator index 0. The first match by Name is returned.
                         nLocator++;
                         // A Feature child without Name throws, and the search ends returning null.
                         if (xmlTmpNode.Attributes.GetNamedItem(Summary.ATT_NAME).InnerText == strNazwa)
                         {
                             feature.FeatureXmlElement = (XmlElement)xmlTmpNode;
-                            feature.SetLocator(this.Locator, nLocator, Summary.TAG_FEATURE);
+                            feature.SetLocator(this.Locator, nLocator - 1, Summary.TAG_FEATURE);
                             return feature;
                         }
                     }

@@ -99,6 +99,7 @@ namespace DalviLor
                 // A null node leaves the current wrapped node unchanged and stores no error
                 // message.
                 if (supplierNode == null) return false;
+                this.m_xmlDoc = supplierNode.OwnerDocument;
                 this.m_xmlObj = supplierNode;
                 return true;
             }
@@ -336,10 +337,10 @@ namespace DalviLor
             try
             {
                 XmlNode node = m_xmlObj.SelectNodes(TAG_ADDRESS).Item(nIdx);
-                // The given address is inserted before the indexed one and the old node stays, so
-                // the supplier gains one Address. If nIdx is past the end, the node is null and
-                // InsertBefore appends at the end of this supplier.
-                m_xmlObj.InsertBefore(address.AddressXmlElement, node);
+                // The given address takes the place of the indexed one. If nIdx is past the end,
+                // the node is null and the address is appended at the end of this supplier.
+                if (node != null) m_xmlObj.ReplaceChild(address.AddressXmlElement, node);
+                else m_xmlObj.AppendChild(address.AddressXmlElement);
                 
                 return true;
             }

@@ -58,6 +58,7 @@ namespace DalviLor
             {
                 if (surchargeNode == null)
                     return false;
+                m_xmlDoc = surchargeNode.OwnerDocument;
                 m_xmlObj = surchargeNode;
                 return true;
             }
@@ -334,8 +335,8 @@ namespace DalviLor
         {
             try
             {
-                // Here n is incremented before the locator is set, so the first match gets 1.
-                // GetFeature(int) uses a zero-based index for the same node.
+                // Here n is incremented before the locator is set, so the first match has n = 1 and
+                // gets index 0, as in GetFeature(int).
                 int n = 0;
                 Feature feature = new Feature(m_xmlDoc, this.m_xmlObj);
                 foreach (XmlNode nodeTemp in m_xmlObj.ChildNodes)
@@ -348,7 +349,7 @@ namespace DalviLor
                         if (nodeTemp.Attributes.GetNamedItem("Name").InnerText == strNazwa)
                         {
                             feature.FeatureXmlElement = (XmlElement)nodeTemp;
-                            feature.SetLocator(Locator, n, TAG_FEATURE);
+                            feature.SetLocator(Locator, n - 1, TAG_FEATURE);
                             return feature;
                         }
                     }

@@ -143,6 +143,7 @@ namespace DalviLor
 
         public bool LoadEncrypted(string strFileName)
         {
+            FileStream fin = null;
             try
             {
                 if (m_xmlDoc == null)
@@ -150,7 +151,7 @@ namespace DalviLor
                 else
                     m_xmlDoc.RemoveAll();
 
-                FileStream fin = new FileStream(strFileName, FileMode.Open, FileAccess.Read);
+                fin = new FileStream(strFileName, FileMode.Open, FileAccess.Read);
 
                 MemoryStream ms = new MemoryStream();
                 ms.SetLength(0);
@@ -179,7 +180,6 @@ namespace DalviLor
 
                 encStream.Close();
                 ms.Close();
-                fin.Close();
 
                 return true;
             }
@@ -187,6 +187,10 @@ namespace DalviLor
             {
                 m_strLastError = e.Message;
                 return false;
+            }
+            finally
+            {
+                if (fin != null) fin.Close();
             }
         }
 
@@ -207,13 +211,14 @@ namespace DalviLor
 
         public bool SaveEncrypted(string strFileName)
         {
+            FileStream fout = null;
             try
             {
                 MemoryStream ms = new MemoryStream(); 
                 
                 m_xmlDoc.Save(ms);
 
-                FileStream fout = new FileStream(strFileName,  FileMode.OpenOrCreate, FileAccess.Write);
+                fout = new FileStream(strFileName,  FileMode.OpenOrCreate, FileAccess.Write);
                 fout.SetLength(0);
 
                 ms.Seek(0, SeekOrigin.Begin);
@@ -233,6 +238,10 @@ namespace DalviLor
             {
                 m_strLastError = e.Message;
                 return false;
+            }
+            finally
+            {
+                if (fout != null) fout.Close();
             }
         }
 
@@ -362,9 +371,9 @@ namespace DalviLor
                         }
                     }
                     if (nodeVendor != null)
-                        m_xmlDoc.FirstChild.NextSibling.InsertAfter(xmlCreated, nodeVendor);
+                        m_xmlDoc.DocumentElement.InsertAfter(xmlCreated, nodeVendor);
                     else
-                        m_xmlDoc.FirstChild.NextSibling.InsertBefore(xmlCreated, m_xmlDoc.DocumentElement.ChildNodes.Item(0));
+                        m_xmlDoc.DocumentElement.InsertBefore(xmlCreated, m_xmlDoc.DocumentElement.ChildNodes.Item(0));
                 }
                 else
                 {
@@ -402,9 +411,9 @@ namespace DalviLor
                         }
                     }
                     if (nodeHeader != null)
-                        m_xmlDoc.FirstChild.NextSibling.InsertAfter(xmlCreated, nodeHeader);
+                        m_xmlDoc.DocumentElement.InsertAfter(xmlCreated, nodeHeader);
                     else
-                        m_xmlDoc.FirstChild.NextSibling.InsertBefore(xmlCreated, m_xmlDoc.DocumentElement.ChildNodes.Item(0));
+                        m_xmlDoc.DocumentElement.InsertBefore(xmlCreated, m_xmlDoc.DocumentElement.ChildNodes.Item(0));
                 }
                 else
                 {
@@ -657,19 +666,26 @@ namespace DalviLor
         {
             string strNamespace = "";
             XmlTextReader reader = new XmlTextReader(strFileName);
-            reader.XmlResolver = null;
-            while (reader.Read())
-                if (reader.HasAttributes)
-                {
-                    strNamespace = reader.GetAttribute(0);
-                    if (strNamespace.StartsWith("urn:"))
+            try
+            {
+                reader.XmlResolver = null;
+                while (reader.Read())
+                    if (reader.HasAttributes)
                     {
-                        reader.Close();
-                        return strNamespace;
+                        strNamespace = reader.GetAttribute(0);
+                        if (strNamespace.StartsWith("urn:"))
+                        {
+                            reader.Close();
+                            return strNamespace;
+                        }
                     }
-                }
-            reader.Close();
-            return "";
+                reader.Close();
+                return "";
+            }
+            finally
+            {
+                reader.Close();
+            }
         }
 
         //Summary Interface 

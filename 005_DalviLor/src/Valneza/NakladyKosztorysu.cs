@@ -73,6 +73,7 @@ namespace DalviLor.Valneza
 					return false;
 				// The node is used as given, not copied, so every Put changes the caller's
 				// document directly. The getters cast it to XmlElement, so it must be an element.
+				m_xmlDoc = nakladyNode.OwnerDocument;
 				m_xmlObj = (XmlNode)nakladyNode;
 				return true;
 			}
