@@ -126,7 +126,9 @@ namespace DORMEVIK
 
                 xlsDS = new DataSet();
                 dbda.Fill(xlsDS);
-                dbda.Dispose(); cmd.Dispose(); conn.Dispose();
+                dbda.Dispose();
+                cmd.Dispose();
+                conn.Dispose();
             }
             catch (IOException) 
             {
