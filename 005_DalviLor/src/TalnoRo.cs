@@ -231,7 +231,6 @@ namespace DalviLor
                 CopyStreams(ms, encStream);
 
                 encStream.Close();
-                fout.Close();
                 return true;
             }
             catch (Exception e)
@@ -674,12 +673,8 @@ namespace DalviLor
                     {
                         strNamespace = reader.GetAttribute(0);
                         if (strNamespace.StartsWith("urn:"))
-                        {
-                            reader.Close();
                             return strNamespace;
-                        }
                     }
-                reader.Close();
                 return "";
             }
             finally
