@@ -317,7 +317,7 @@ public class DalviLorEstimateTests
     }
 
     [Fact]
-    public void ResourceParentIsTheElementTwoLevelsUp()
+    public void ResourceParentIsItsColumnOrTheResourceThatHoldsIt()
     {
         Estimate estimate;
         var doc = NewRoot(out estimate).XmlDocument;
@@ -330,7 +330,8 @@ public class DalviLorEstimateTests
         resources[1].PutResource(resources[2]);
 
         Assert.Equal("Materiały", ((Column)resources[0].Parent).GetName());
-        Assert.Equal("R1", ((Resource)resources[2].Parent).GetName());
+        Assert.Equal("R1", ((Resource)resources[1].Parent).GetName());
+        Assert.Equal("R2", ((Resource)resources[2].Parent).GetName());
     }
 
     [Fact]

@@ -77,18 +77,20 @@ namespace DalviLor
             {
                 try
                 {
-                    // The grandparent decides the parent type because a resource sits inside a
-                    // container element. A Resource grandparent means this is a nested resource; a
-                    // Column grandparent means it belongs to an overheads column.
-                    switch (this.m_xmlObj.ParentNode.ParentNode.Name)
+                    // A nested resource sits straight inside the resource that holds it (PutResource);
+                    // a column's resource sits inside a container element, so there the grandparent
+                    // decides: a Column grandparent means it belongs to an overheads column.
+                    XmlNode holder = this.m_xmlObj.ParentNode.Name == Resource.TAG_RESOURCE
+                        ? this.m_xmlObj.ParentNode : this.m_xmlObj.ParentNode.ParentNode;
+                    switch (holder.Name)
                     {
                         case Resource.TAG_RESOURCE:
                             Resource linkedResource = new Resource(this.m_xmlDoc);
-                            linkedResource.Create(this.m_xmlObj.ParentNode.ParentNode);
+                            linkedResource.Create(holder);
                             return linkedResource;
                         case "Column":
                             Column overheadsColumn = new Column(this.m_xmlDoc);
-                            overheadsColumn.Create(this.m_xmlObj.ParentNode.ParentNode);
+                            overheadsColumn.Create(holder);
                             return overheadsColumn;
                         default:
                             return null;
