@@ -135,45 +135,45 @@ namespace Valneza.AutoUpdateN5
         {
             // Returns null when no newer version exists; RegisterApp must run first or null name
             // and version are sent.
-            var tmp = _checker.GetNewestVersion(_appName, _appVer);
-            UpdateInfo up = null;
-            if (tmp != null)
+            var newest = _checker.GetNewestVersion(_appName, _appVer);
+            UpdateInfo info = null;
+            if (newest != null)
             {
-                up = new UpdateInfo(UpdateInfo.Typ.NowaWersja);
-                up.Description = tmp.Description;
-                up.Monit = tmp.Monit;
-                up.Version = tmp.Name;
-                up.Link = tmp.Link;
+                info = new UpdateInfo(UpdateInfo.Typ.NowaWersja);
+                info.Description = newest.Description;
+                info.Monit = newest.Monit;
+                info.Version = newest.Name;
+                info.Link = newest.Link;
             }
-            return up;
+            return info;
         }
 
         public UpdateInfo GetUpdateInfo()
         {
             // Returns null when no update applies; the result is tagged Aktualizacja, while
             // GetNewVersionInfo tags NowaWersja.
-            var tmp = _checker.GetUpdateInfo(_appName, _appVer);
-            UpdateInfo up = null;
-            if (tmp != null)
+            var appInfo = _checker.GetUpdateInfo(_appName, _appVer);
+            UpdateInfo info = null;
+            if (appInfo != null)
             {
-                up = new UpdateInfo(UpdateInfo.Typ.Aktualizacja);
-                up.Description = tmp.Description;
-                up.IsCritical = tmp.IsCritical;
-                up.Link = tmp.Link;
-                up.Monit = tmp.Monit;
-                up.UpdateUrl = tmp.Updateurl;
-                up.Version = tmp.Name;
+                info = new UpdateInfo(UpdateInfo.Typ.Aktualizacja);
+                info.Description = appInfo.Description;
+                info.IsCritical = appInfo.IsCritical;
+                info.Link = appInfo.Link;
+                info.Monit = appInfo.Monit;
+                info.UpdateUrl = appInfo.Updateurl;
+                info.Version = appInfo.Name;
 
                 // Versions stays null when the server lists no versions, so callers must
                 // null-check it rather than expect an empty list.
-                foreach (var item in tmp.Versions)
+                foreach (var item in appInfo.Versions)
                 {
-                    if (up.Versions == null) up.Versions = new List<string>();
-                    up.Versions.Add(item);
+                    if (info.Versions == null) info.Versions = new List<string>();
+                    info.Versions.Add(item);
                 }
 
             }
-            return up;
+            return info;
         }
     }
 }
