@@ -16,7 +16,7 @@ namespace DORMEVIK.ConfigReader
         /// <summary>
         /// xmlDataSet
         /// </summary>
-        private DataSet xml;
+        private DataSet xmlDataSet;
 
         private List<RodzajNakladu> rodzajeNakladow;
         /// <summary>
@@ -51,9 +51,9 @@ namespace DORMEVIK.ConfigReader
                     if (fi.Extension.ToUpper().Equals(".XML"))
                     {
 
-                        xml = new DataSet();
+                        xmlDataSet = new DataSet();
 
-                        xml.ReadXml(cfgFile);
+                        xmlDataSet.ReadXml(cfgFile);
 
                         readXML();
 
@@ -76,7 +76,7 @@ namespace DORMEVIK.ConfigReader
         {
             // DataSet.ReadXml names tables after repeated XML elements, so the config must contain
             // RodzajeNakladu elements, each carrying name, nameShow and dll.
-            DataTable dt = xml.Tables[Const.RODZAJE_NAKLADU];
+            DataTable dt = xmlDataSet.Tables[Const.RODZAJE_NAKLADU];
             if (dt == null)
             {
                 // Without that table the layout counts as invalid, and RodzajeNakladow stays null
@@ -96,7 +96,7 @@ namespace DORMEVIK.ConfigReader
 
                     // Each kind's file list comes from a separate table named after the kind's
                     // technical name; a kind without a matching table has no files.
-                    DataTable pliki = xml.Tables[rn.Name];
+                    DataTable pliki = xmlDataSet.Tables[rn.Name];
 
                     if (pliki != null)
                     foreach (DataRow fileRow in pliki.Rows)
@@ -144,11 +144,11 @@ namespace DORMEVIK.ConfigReader
 
             #endregion
 
-            public RodzajNakladu(string nId, string nShow, string d)
+            public RodzajNakladu(string nameId, string nameShow, string dll)
             {
-                this.nameId = nId;
-                this.nameShow = nShow;
-                this.dll = d;
+                this.nameId = nameId;
+                this.nameShow = nameShow;
+                this.dll = dll;
                 // Files starts empty and is filled by the reader, one entry per row of the kind's
                 // table.
                 this.files = new List<string>();
