@@ -446,7 +446,7 @@ namespace AutoUpdateClient
                 }
                 return retVal;
             }
-            catch (System.Exception e)
+            catch (System.Exception)
             {
                 return null;
             }
@@ -474,7 +474,7 @@ namespace AutoUpdateClient
                 }
                 return retVal;
             }
-            catch (System.Exception e)
+            catch (System.Exception)
             {
                 return null;
             }
@@ -544,7 +544,7 @@ namespace AutoUpdateClient
                 }
                 return retVal;
             }
-            catch (System.Exception e)
+            catch (System.Exception)
             {
                 return null;
             }
@@ -591,7 +591,7 @@ namespace AutoUpdateClient
 
                 return false;
             }
-            catch (System.Exception exc)
+            catch (System.Exception)
             {
                 return false;
             }
