@@ -43,7 +43,7 @@ namespace DalviLor
             {
                 if (base.Create())
                 {
-                    m_xmlDoc.AppendChild((XmlNode)m_xmlDoc.CreateElement(CYSATOREstimate.NS_PREFIX, CYSATOREstimate.TAG_ATHESTIMATE, CYSATOREstimate.NS_ESTIMATEBASE));                    
+                    m_xmlDoc.AppendChild(m_xmlDoc.CreateElement(CYSATOREstimate.NS_PREFIX, CYSATOREstimate.TAG_ATHESTIMATE, CYSATOREstimate.NS_ESTIMATEBASE));                    
                     return true;
                 }                
                 return false;
@@ -65,7 +65,7 @@ namespace DalviLor
 			{
 				m_xmlDoc		= parentDoc;
 				m_xmlParentNode = parentNode;
-				m_xmlObj		= m_xmlParentNode.AppendChild((XmlNode)m_xmlDoc.CreateElement(CYSATOREstimate.NS_PREFIX, CYSATOREstimate.TAG_ATHESTIMATE, CYSATOREstimate.NS_ESTIMATEBASE));			
+				m_xmlObj		= m_xmlParentNode.AppendChild(m_xmlDoc.CreateElement(CYSATOREstimate.NS_PREFIX, CYSATOREstimate.TAG_ATHESTIMATE, CYSATOREstimate.NS_ESTIMATEBASE));			
 				return true;
 			}
 			catch(Exception ex)
@@ -81,7 +81,7 @@ namespace DalviLor
 			{
 				m_xmlDoc = parentDoc;
 				m_xmlParentNode = m_xmlDoc.DocumentElement;
-				m_xmlObj = m_xmlParentNode.AppendChild((XmlNode)m_xmlDoc.CreateElement(CYSATOREstimate.NS_PREFIX, CYSATOREstimate.TAG_ATHESTIMATE, CYSATOREstimate.NS_ESTIMATEBASE));
+				m_xmlObj = m_xmlParentNode.AppendChild(m_xmlDoc.CreateElement(CYSATOREstimate.NS_PREFIX, CYSATOREstimate.TAG_ATHESTIMATE, CYSATOREstimate.NS_ESTIMATEBASE));
 				return true;
 			}
 			catch(Exception ex)

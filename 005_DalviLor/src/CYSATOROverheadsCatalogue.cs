@@ -26,7 +26,7 @@ namespace DalviLor
 			{
                 if (base.Create())
                 {
-                    m_xmlDoc.AppendChild((XmlNode)m_xmlDoc.CreateElement(CYSATOROverheadsCatalogue.NS_PREFIX, CYSATOROverheadsCatalogue.TAG_ATHOVCATALOGUE, CYSATOROverheadsCatalogue.NS_OVCATALOGUEBASE)); 
+                    m_xmlDoc.AppendChild(m_xmlDoc.CreateElement(CYSATOROverheadsCatalogue.NS_PREFIX, CYSATOROverheadsCatalogue.TAG_ATHOVCATALOGUE, CYSATOROverheadsCatalogue.NS_OVCATALOGUEBASE)); 
                     return true;
                 }
                 return false;

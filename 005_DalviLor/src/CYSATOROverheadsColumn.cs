@@ -81,7 +81,7 @@ namespace DalviLor
             {
                 if (base.Create())
                 {
-                    m_xmlDoc.AppendChild((XmlNode)m_xmlDoc.CreateElement(CYSATOROverheadsColumn.NS_PREFIX, CYSATOROverheadsColumn.TAG_ATHOVCOLUMN, CYSATOROverheadsColumn.NS_OVCOLUMNBASE));            
+                    m_xmlDoc.AppendChild(m_xmlDoc.CreateElement(CYSATOROverheadsColumn.NS_PREFIX, CYSATOROverheadsColumn.TAG_ATHOVCOLUMN, CYSATOROverheadsColumn.NS_OVCOLUMNBASE));            
                     return true;
                 }
                 return false;
@@ -98,7 +98,7 @@ namespace DalviLor
 			try
 			{
 				m_xmlDoc = parentDoc;
-				m_xmlParentNode = m_xmlDoc.DocumentElement.AppendChild((XmlNode)m_xmlDoc.CreateElement(CYSATOROverheadsColumn.NS_PREFIX, CYSATOROverheadsColumn.TAG_ATHOVCOLUMN, CYSATOROverheadsColumn.NS_OVCOLUMNBASE));
+				m_xmlParentNode = m_xmlDoc.DocumentElement.AppendChild(m_xmlDoc.CreateElement(CYSATOROverheadsColumn.NS_PREFIX, CYSATOROverheadsColumn.TAG_ATHOVCOLUMN, CYSATOROverheadsColumn.NS_OVCOLUMNBASE));
 				return true;
 			}
 			catch(Exception ex)
@@ -114,7 +114,7 @@ namespace DalviLor
 			{
 				m_xmlDoc		= parentDoc;
 				m_xmlParentNode = parentNode;
-				m_xmlObj		= m_xmlParentNode.AppendChild((XmlNode)m_xmlDoc.CreateElement(CYSATOROverheadsColumn.NS_PREFIX, CYSATOROverheadsColumn.TAG_ATHOVCOLUMN, CYSATOROverheadsColumn.NS_OVCOLUMNBASE));			
+				m_xmlObj		= m_xmlParentNode.AppendChild(m_xmlDoc.CreateElement(CYSATOROverheadsColumn.NS_PREFIX, CYSATOROverheadsColumn.TAG_ATHOVCOLUMN, CYSATOROverheadsColumn.NS_OVCOLUMNBASE));			
 				return true;
 			}
 			catch(Exception ex)

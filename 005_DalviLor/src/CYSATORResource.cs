@@ -200,7 +200,7 @@ namespace DalviLor
 				if (m_xmlObj == null)
 					m_xmlDoc.DocumentElement.AppendChild(resource.ResourceXmlElement);
 				else
-					 m_xmlObj.AppendChild(resource.ResourceXmlElement);;
+					 m_xmlObj.AppendChild(resource.ResourceXmlElement);
 				
 				return true;
 			}

@@ -183,7 +183,7 @@ namespace DalviLor
                 CYSATOROverheadsColumn cysatorColumn = new CYSATOROverheadsColumn();
                 cysatorColumn.Create(m_xmlDoc);
                 cysatorColumn.PutColumn(column);
-                XmlElement xmlNode = (XmlElement)cysatorColumn.CYSATORColumnParentNode; ;
+                XmlElement xmlNode = (XmlElement)cysatorColumn.CYSATORColumnParentNode;
 
                 // Children follow a fixed order: Description, ColumnX groups and Sections, then
                 // Surcharge, Summary and Feature. Each Put method inserts after the last child of

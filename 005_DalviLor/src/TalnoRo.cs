@@ -457,7 +457,7 @@ namespace DalviLor
         {
             try
             {
-                return ((XmlElement)m_xmlDoc.DocumentElement).GetElementsByTagName(TAG_VENDOR).Item(0).InnerText;
+                return m_xmlDoc.DocumentElement.GetElementsByTagName(TAG_VENDOR).Item(0).InnerText;
             }
             catch (Exception e)
             {
@@ -470,7 +470,7 @@ namespace DalviLor
         {
             try
             {
-                return ((XmlElement)m_xmlDoc.DocumentElement).GetElementsByTagName(TAG_HEADER).Item(0).InnerText;
+                return m_xmlDoc.DocumentElement.GetElementsByTagName(TAG_HEADER).Item(0).InnerText;
             }
             catch (Exception e)
             {
@@ -483,7 +483,7 @@ namespace DalviLor
         {
             try
             {
-                return ((XmlElement)m_xmlDoc.DocumentElement).GetElementsByTagName(TAG_DESCRIPTION).Item(0).InnerText;
+                return m_xmlDoc.DocumentElement.GetElementsByTagName(TAG_DESCRIPTION).Item(0).InnerText;
             }
             catch (Exception e)
             {

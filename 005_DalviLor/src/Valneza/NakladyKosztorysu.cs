@@ -36,7 +36,7 @@ namespace DalviLor.Valneza
 		/// Builds a new empty naklad_kosztorysu element in the given document. It is not attached
 		/// to any parent, so the caller must append NakladyXmlElement itself.
 		/// </summary>
-		public NakladyKosztorysu(XmlDocument parentDoc) { m_xmlDoc = parentDoc; m_xmlObj = (XmlNode) m_xmlDoc.CreateElement(TAG_NAKLAD_KOSZTORYSU); }
+		public NakladyKosztorysu(XmlDocument parentDoc) { m_xmlDoc = parentDoc; m_xmlObj = m_xmlDoc.CreateElement(TAG_NAKLAD_KOSZTORYSU); }
 		/// <summary>
 		/// Leaves m_xmlDoc and m_xmlObj unset. A Create overload, plus m_xmlDoc for the Put
 		/// methods, must be supplied before any getter or setter is used.
@@ -49,7 +49,7 @@ namespace DalviLor.Valneza
 			{ 
 				// Replaces any element held before with a fresh one that is not attached. This
 				// needs m_xmlDoc, otherwise the failure is caught and recorded in m_strLastError.
-				m_xmlObj = (XmlNode) m_xmlDoc.CreateElement(TAG_NAKLAD_KOSZTORYSU);
+				m_xmlObj = m_xmlDoc.CreateElement(TAG_NAKLAD_KOSZTORYSU);
 				return true;
 			}
 			catch(Exception xcp)
@@ -74,7 +74,7 @@ namespace DalviLor.Valneza
 				// The node is used as given, not copied, so every Put changes the caller's
 				// document directly. The getters cast it to XmlElement, so it must be an element.
 				m_xmlDoc = nakladyNode.OwnerDocument;
-				m_xmlObj = (XmlNode)nakladyNode;
+				m_xmlObj = nakladyNode;
 				return true;
 			}
 			catch(Exception xcp)
@@ -141,9 +141,9 @@ namespace DalviLor.Valneza
 							return true;
 						}
 					}
-					m_xmlObj.InsertBefore((XmlNode)numer, m_xmlObj.ChildNodes.Item(0));
+					m_xmlObj.InsertBefore(numer, m_xmlObj.ChildNodes.Item(0));
 				}
-				else m_xmlObj.AppendChild((XmlNode)numer);
+				else m_xmlObj.AppendChild(numer);
 				return true;
 			}
 			catch(Exception xcp)
@@ -184,11 +184,11 @@ namespace DalviLor.Valneza
 						}
 					}
 					if(nodeNumer != null)
-						m_xmlObj.InsertAfter((XmlNode)nazwa, nodeNumer);
+						m_xmlObj.InsertAfter(nazwa, nodeNumer);
 					else
-						m_xmlObj.InsertBefore((XmlNode)nazwa, m_xmlObj.ChildNodes.Item(0));
+						m_xmlObj.InsertBefore(nazwa, m_xmlObj.ChildNodes.Item(0));
 				}
-				else m_xmlObj.AppendChild((XmlNode)nazwa);
+				else m_xmlObj.AppendChild(nazwa);
 				return true;
 			}
 			catch(Exception xcp)
@@ -223,11 +223,11 @@ namespace DalviLor.Valneza
 						}
 					}
 					if(nodePoprzedni != null)
-						m_xmlObj.InsertAfter((XmlNode)jm, nodePoprzedni);
+						m_xmlObj.InsertAfter(jm, nodePoprzedni);
 					else
-						m_xmlObj.InsertBefore((XmlNode)jm, m_xmlObj.ChildNodes.Item(0));
+						m_xmlObj.InsertBefore(jm, m_xmlObj.ChildNodes.Item(0));
 				}
-				else m_xmlObj.AppendChild((XmlNode)jm);
+				else m_xmlObj.AppendChild(jm);
 				return true;
 			}
 			catch(Exception xcp)
@@ -264,11 +264,11 @@ namespace DalviLor.Valneza
 						}
 					}
 					if(nodePoprzedni != null)
-						m_xmlObj.InsertAfter((XmlNode)cena, nodePoprzedni);
+						m_xmlObj.InsertAfter(cena, nodePoprzedni);
 					else
-						m_xmlObj.InsertBefore((XmlNode)cena, m_xmlObj.ChildNodes.Item(0));
+						m_xmlObj.InsertBefore(cena, m_xmlObj.ChildNodes.Item(0));
 				}
-				else m_xmlObj.AppendChild((XmlNode)cena);
+				else m_xmlObj.AppendChild(cena);
 				return true;
 			}
 			catch(Exception xcp)
@@ -303,11 +303,11 @@ namespace DalviLor.Valneza
 						}
 					}
 					if(nodePoprzedni != null)
-						m_xmlObj.InsertAfter((XmlNode)ilosc, nodePoprzedni);
+						m_xmlObj.InsertAfter(ilosc, nodePoprzedni);
 					else
-						m_xmlObj.InsertBefore((XmlNode)ilosc, m_xmlObj.ChildNodes.Item(0));
+						m_xmlObj.InsertBefore(ilosc, m_xmlObj.ChildNodes.Item(0));
 				}
-				else m_xmlObj.AppendChild((XmlNode)ilosc);
+				else m_xmlObj.AppendChild(ilosc);
 				return true;
 			}
 			catch(Exception xcp)
@@ -343,11 +343,11 @@ namespace DalviLor.Valneza
 						}
 					}
 					if(nodePoprzedni != null)
-						m_xmlObj.InsertAfter((XmlNode)wartosc, nodePoprzedni);
+						m_xmlObj.InsertAfter(wartosc, nodePoprzedni);
 					else
-						m_xmlObj.InsertBefore((XmlNode)wartosc, m_xmlObj.ChildNodes.Item(0));
+						m_xmlObj.InsertBefore(wartosc, m_xmlObj.ChildNodes.Item(0));
 				}
-				else m_xmlObj.AppendChild((XmlNode)wartosc);
+				else m_xmlObj.AppendChild(wartosc);
 				return true;
 			}
 			catch(Exception xcp)
@@ -384,11 +384,11 @@ namespace DalviLor.Valneza
 						}
 					}
 					if(nodePoprzedni != null)
-						m_xmlObj.InsertAfter((XmlNode)stawkaKz, nodePoprzedni);
+						m_xmlObj.InsertAfter(stawkaKz, nodePoprzedni);
 					else
-						m_xmlObj.InsertBefore((XmlNode)stawkaKz, m_xmlObj.ChildNodes.Item(0));
+						m_xmlObj.InsertBefore(stawkaKz, m_xmlObj.ChildNodes.Item(0));
 				}
-				else m_xmlObj.AppendChild((XmlNode)stawkaKz);
+				else m_xmlObj.AppendChild(stawkaKz);
 				return true;
 			}
 			catch(Exception xcp)
@@ -426,11 +426,11 @@ namespace DalviLor.Valneza
 						}
 					}
 					if(nodePoprzedni != null)
-						m_xmlObj.InsertAfter((XmlNode)cenaKz, nodePoprzedni);
+						m_xmlObj.InsertAfter(cenaKz, nodePoprzedni);
 					else
-						m_xmlObj.InsertBefore((XmlNode)cenaKz, m_xmlObj.ChildNodes.Item(0));
+						m_xmlObj.InsertBefore(cenaKz, m_xmlObj.ChildNodes.Item(0));
 				}
-				else m_xmlObj.AppendChild((XmlNode)cenaKz);
+				else m_xmlObj.AppendChild(cenaKz);
 				return true;
 			}
 			catch(Exception xcp)
@@ -469,11 +469,11 @@ namespace DalviLor.Valneza
 						}
 					}
 					if(nodePoprzedni != null)
-						m_xmlObj.InsertAfter((XmlNode)indeks, nodePoprzedni);
+						m_xmlObj.InsertAfter(indeks, nodePoprzedni);
 					else
-						m_xmlObj.InsertBefore((XmlNode)indeks, m_xmlObj.ChildNodes.Item(0));
+						m_xmlObj.InsertBefore(indeks, m_xmlObj.ChildNodes.Item(0));
 				}
-				else m_xmlObj.AppendChild((XmlNode)indeks);
+				else m_xmlObj.AppendChild(indeks);
 				return true;
 			}
 			catch(Exception xcp)
@@ -516,11 +516,11 @@ namespace DalviLor.Valneza
 						}
 					}
 					if(nodePoprzedni != null)
-						m_xmlObj.InsertAfter((XmlNode)typ, nodePoprzedni);
+						m_xmlObj.InsertAfter(typ, nodePoprzedni);
 					else
-						m_xmlObj.InsertBefore((XmlNode)typ, m_xmlObj.ChildNodes.Item(0));
+						m_xmlObj.InsertBefore(typ, m_xmlObj.ChildNodes.Item(0));
 				}
-				else m_xmlObj.AppendChild((XmlNode)typ);
+				else m_xmlObj.AppendChild(typ);
 				return true;
 			}
 			catch(Exception xcp)
@@ -561,11 +561,11 @@ namespace DalviLor.Valneza
 						}
 					}
 					if(nodePoprzedni != null)
-						m_xmlObj.InsertAfter((XmlNode)indeks, nodePoprzedni);
+						m_xmlObj.InsertAfter(indeks, nodePoprzedni);
 					else
-						m_xmlObj.InsertBefore((XmlNode)indeks, m_xmlObj.ChildNodes.Item(0));
+						m_xmlObj.InsertBefore(indeks, m_xmlObj.ChildNodes.Item(0));
 				}
-				else m_xmlObj.AppendChild((XmlNode)indeks);
+				else m_xmlObj.AppendChild(indeks);
 				return true;
 			}
 			catch(Exception xcp)
@@ -607,11 +607,11 @@ namespace DalviLor.Valneza
 						}
 					}
 					if(nodePoprzedni != null)
-						m_xmlObj.InsertAfter((XmlNode)dostawca, nodePoprzedni);
+						m_xmlObj.InsertAfter(dostawca, nodePoprzedni);
 					else
-						m_xmlObj.InsertBefore((XmlNode)dostawca, m_xmlObj.ChildNodes.Item(0));
+						m_xmlObj.InsertBefore(dostawca, m_xmlObj.ChildNodes.Item(0));
 				}
-				else m_xmlObj.AppendChild((XmlNode)dostawca);
+				else m_xmlObj.AppendChild(dostawca);
 				return true;
 			}
 			catch(Exception xcp)
