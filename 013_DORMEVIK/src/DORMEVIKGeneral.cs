@@ -21,7 +21,7 @@ namespace DORMEVIK
 
 		private class Errors
 		{
-			public const string DLL_NOT_FOUNT = "Biblioteka nie zostala znaleziona.";
+			public const string DLL_NOT_FOUND = "Biblioteka nie zostala znaleziona.";
 
 			public const string DLL_LOAD = "Błąd wczytywania biblioteki.";
 
@@ -247,7 +247,7 @@ namespace DORMEVIK
 				}
 				else
 				{
-					throw new DORMEVIKException (path + "\nBłąd wczytywania biblioteki.");
+					throw new DORMEVIKException (path + "\n" + Errors.DLL_LOAD);
 				}
 				
 				
@@ -262,16 +262,15 @@ namespace DORMEVIK
         /// </summary>
         internal void ReadTable(TableHandler th, RodzajNakladu rn)
         {
-            int funcParams = 1;
             int tableIndex = rn.Pliki.IndexOf(th);
 
-            Type fetTab = rn.TypBiblioteki;
-            // Looks up an overload taking exactly one Int32, the type of funcParams.
-            MethodInfo meFetTab = fetTab.GetMethod("ReadTable", new Type[] { funcParams.GetType() });
+            Type libraryType = rn.TypBiblioteki;
+            // Looks up the overload taking exactly one Int32.
+            MethodInfo readTableMethod = libraryType.GetMethod("ReadTable", new Type[] { typeof(int) });
 
             try
             {
-                meFetTab.Invoke(rn.Biblioteka, new object[] { tableIndex });
+                readTableMethod.Invoke(rn.Biblioteka, new object[] { tableIndex });
             }
             catch (Exception ex)
             {
@@ -359,13 +358,11 @@ namespace DORMEVIK
 				
 				FieldInfo fieldInfo = typ.GetField("tabHandler");
 				
-				TableHandler thTable = (TableHandler)fieldInfo.GetValue(obj);
-
-				tabHand = thTable;
+				tabHand = (TableHandler)fieldInfo.GetValue(obj);
 			}
 			catch ( Exception ex )
 			{
-				throw new DORMEVIKException ("Błąd wczytywania biblioteki.\n" + ex.InnerException.Message);
+				throw new DORMEVIKException (Errors.DLL_LOAD + "\n" + ex.InnerException.Message);
 			}
 
 			return tabHand;
