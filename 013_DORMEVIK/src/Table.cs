@@ -113,14 +113,12 @@ namespace DORMEVIK
         public void dodajKolumny(DataRow nazwy)
         {
             List<string> pkt = new List<string>();
-            int licz = 0;
             for (int i = 0; i < nazwy.ItemArray.Length; i++)
             {
                 string value = nazwy.ItemArray[i].ToString();
                 pkt.Add(value);
-                licz++;
             }
-            string[] warr = new string[licz];
+            string[] warr = new string[pkt.Count];
             pkt.CopyTo(warr);
             dodajKolumny(warr);
         }
@@ -133,19 +131,17 @@ namespace DORMEVIK
         public void dodajWiersz(DataRow wiersz)
         {
             List<string> pkt = new List<string>();
-            int licz = 0;
             for (int i = 0; i < wiersz.ItemArray.Length; i++)
             {
                 string value = wiersz.ItemArray[i].ToString();
                 if (value != "")    //pomijaj puste kolumny - tutaj z niejasnych powodów pojawiają się puste kolumny
                 {
                     pkt.Add(value);
-                    licz++;
                 }
             }
             if (pkt.Count > 1)  // wierszyk musi składać się conajmniej z dwóch kolumn
             {
-                string[] warr = new string[licz];
+                string[] warr = new string[pkt.Count];
                 pkt.CopyTo(warr);
                 wiersze.Add(warr);
             }
