@@ -165,11 +165,11 @@ namespace DORMEVIK
 		
 		private void MarkToExport()
 		{
-		    foreach (DataGridViewRow currentDgv in dgv.Rows)
+		    foreach (DataGridViewRow row in dgv.Rows)
 		        for (int i = 0; i < dgv.Columns.Count; i++)
 		            if (naklad.Kolumny[i].Export)
 		            {
-		                currentDgv.Cells[i].Style.BackColor = Color.LightBlue;
+		                row.Cells[i].Style.BackColor = Color.LightBlue;
 		            }
 		}
 		

@@ -95,7 +95,7 @@ namespace DORMEVIK
         private void PrepareXLS()
         {
             string tempXLSFile = Path.GetTempFileName();
-            int ios = 1024;
+            int bufferSize = 1024;
             byte[] arr;
             int codePage = Thread.CurrentThread.CurrentCulture.TextInfo.ANSICodePage;
 
@@ -106,10 +106,10 @@ namespace DORMEVIK
                     BinaryWriter bw;
                     using (bw = new BinaryWriter(new FileStream(tempXLSFile, FileMode.Open)))
                     {
-                        while ((arr = br.ReadBytes(ios)).Length > 0)
+                        while ((arr = br.ReadBytes(bufferSize)).Length > 0)
                         {
                             bw.Write(arr);
-                            if (arr.Length < ios) break;
+                            if (arr.Length < bufferSize) break;
                         }
                     }
                 }

@@ -52,16 +52,16 @@ namespace DORMEVIK
 			int iMaxColumnWidth = 0;
 			int iMaxItems = 0;
 			int iMaxDropDownHeightRows = 20;
-			int hlf = 0;
-			Graphics grphcs = Graphics.FromHwnd(cb.Handle);
+			int halfRowHeight = 0;
+			Graphics graphics = Graphics.FromHwnd(cb.Handle);
 			foreach (object obj in cb.Items)
 			{
-				string txtlen = obj.ToString();
-				SizeF sf = grphcs.MeasureString(txtlen, cb.Font);
+				string text = obj.ToString();
+				SizeF sf = graphics.MeasureString(text, cb.Font);
 				if (iMaxDropDownHeightRows > 0)
 				{
 					iMaxItems += (int)sf.Height;
-					hlf = (int)sf.Height >> 1;
+					halfRowHeight = (int)sf.Height >> 1;
 					iMaxDropDownHeightRows--;
 				}
 				if (iMaxColumnWidth < sf.Width)
@@ -69,7 +69,7 @@ namespace DORMEVIK
 					iMaxColumnWidth = (int)sf.Width;
 				}
 			}
-			grphcs.Dispose();
+			graphics.Dispose();
 			// The form only ever widens here so the widened combo stays visible.
 			if (cb.Left + iMaxColumnWidth > this.Width)
 			{
@@ -79,7 +79,7 @@ namespace DORMEVIK
 			// The drop-down height is only raised, never reduced.
 			if (cb.DropDownHeight < iMaxItems)
 			{
-				cb.DropDownHeight = iMaxItems + hlf;
+				cb.DropDownHeight = iMaxItems + halfRowHeight;
 			}
 		}
 
